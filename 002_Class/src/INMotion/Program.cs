@@ -31,6 +31,37 @@ namespace INMotion2009Project
         //Button execute handler
         protected abstract void ButtonDefinition_OnExecute(Inventor.NameValueMap context);
 
+        //Constructors: the button's definition in the application's ControlDefinitions, its OnExecute hooked.
+        public InventorButton(string displayName, string internalName, Inventor.CommandTypesEnum commandType, string clientId, string description, string tooltip,
+            System.Drawing.Icon standardIcon, System.Drawing.Icon largeIcon, Inventor.ButtonDisplayEnum buttonDisplayType)
+        {
+            stdole.IPictureDisp standardIconIPictureDisp = Microsoft.VisualBasic.Compatibility.VB6.Support.ImageToIPictureDisp(standardIcon.ToBitmap());
+            stdole.IPictureDisp largeIconIPictureDisp = Microsoft.VisualBasic.Compatibility.VB6.Support.ImageToIPictureDisp(largeIcon.ToBitmap());
+            CreateButtonDefinition(displayName, internalName, commandType, clientId, description, tooltip, standardIconIPictureDisp, largeIconIPictureDisp, buttonDisplayType);
+        }
+
+        public InventorButton(string displayName, string internalName, Inventor.CommandTypesEnum commandType, string clientId, string description, string tooltip,
+            Inventor.ButtonDisplayEnum buttonDisplayType)
+        {
+            CreateButtonDefinition(displayName, internalName, commandType, clientId, description, tooltip, null, null, buttonDisplayType);
+        }
+
+        private void CreateButtonDefinition(string displayName, string internalName, Inventor.CommandTypesEnum commandType, string clientId, string description, string tooltip,
+            object standardIcon, object largeIcon, Inventor.ButtonDisplayEnum buttonDisplayType)
+        {
+            try
+            {
+                m_buttonDefinition = m_inventorApplication.CommandManager.ControlDefinitions.AddButtonDefinition(displayName, internalName, commandType, clientId, description, tooltip, standardIcon, largeIcon, buttonDisplayType);
+                m_buttonDefinition.Enabled = true;
+                ButtonDefinition_OnExecuteEventDelegate = new Inventor.ButtonDefinitionSink_OnExecuteEventHandler(ButtonDefinition_OnExecute);
+                m_buttonDefinition.OnExecute += ButtonDefinition_OnExecuteEventDelegate;
+            }
+            catch (Exception e)
+            {
+                MessageBox.Show(e.ToString());
+            }
+        }
+
         //Properties
         public static Inventor.Application InventorApplication
         {
@@ -153,7 +184,8 @@ namespace INMotion2009Project
 
         public static void SplashFormClose()
         {
-            m_splashThread.Abort();
+            while (m_splashForm == null || !m_splashForm.IsHandleCreated) Thread.Sleep(10);
+            m_splashForm.Invoke(new MethodInvoker(m_splashForm.Close));
             Thread.Sleep(2000);
         }
 

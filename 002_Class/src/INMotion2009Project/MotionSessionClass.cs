@@ -5,6 +5,8 @@ using System.Drawing;
 using Inventor;
 using INMotion2009;
 using INMotionIconsLibrary;
+using Point = Inventor.Point;
+using View = Inventor.View;
 namespace INMotion2009Project
 {
     public class MotionSessionClass
@@ -264,6 +266,104 @@ namespace INMotion2009Project
             set { m_playbackSpeed = value; }
 
         }
+        //Build the IN-Motion browser of the active assembly: its objects, events, settings and nodes.
+        public void UpdateMotionBrowser()
+        {
+            try
+            {
+                m_assemblyDocument = (AssemblyDocument)m_inventorApplication.ActiveDocument;
+                m_OTG = m_inventorApplication.TransientGeometry;
+                m_occurrences = m_assemblyDocument.ComponentDefinition.Occurrences;
+                m_constraints = m_assemblyDocument.ComponentDefinition.Constraints;
+                m_browserPanes = m_assemblyDocument.BrowserPanes;
+                m_clientNodeResources = m_browserPanes.ClientNodeResources;
+                m_highlightSet = m_assemblyDocument.CreateHighlightSet();
+                m_userInterfaceManager = m_inventorApplication.UserInterfaceManager;
+
+                m_documentEvents = m_assemblyDocument.DocumentEvents;
+                m_documentEvents.OnChangeSelectSet += new DocumentEventsSink_OnChangeSelectSetEventHandler(m_documentEvents_OnChangeSelectSet);
+                m_userInputEvents = m_inventorApplication.CommandManager.UserInputEvents;
+                m_userInputEvents.OnContextMenu += new UserInputEventsSink_OnContextMenuEventHandler(m_userInputEvents_OnContextMenu);
+                m_userInputEvents.OnDrag += new UserInputEventsSink_OnDragEventHandler(m_userInputEvents_OnDrag);
+                m_browserPanesEvents = m_browserPanes.BrowserPanesEvents;
+                m_browserPanesEvents.OnBrowserNodeLabelEdit += new BrowserPanesSink_OnBrowserNodeLabelEditEventHandler(BrowserPanesEvents_OnBrowserNodeLabelEdit);
+                m_browserPanesEvents.OnBrowserNodeGetDisplayObjects += new BrowserPanesSink_OnBrowserNodeGetDisplayObjectsEventHandler(BrowserPanesEvents_OnBrowserNodeGetDisplayObjects);
+
+                m_contextMenuCategory = GetContextMenuCategory();
+                m_setRotationButton = GetContextMenuButtonDefinition("INMotion2009:StandardAddInServer:SetRotationButton");
+                m_showPlotButton = GetContextMenuButtonDefinition("INMotion2009:StandardAddInServer:ShowPlotButton");
+                m_deletePlotButton = GetContextMenuButtonDefinition("INMotion2009:StandardAddInServer:DeletePlotButton");
+                m_setTranslationButton = GetContextMenuButtonDefinition("INMotion2009:StandardAddInServer:SetTranslationButton");
+                m_traceSettingsButton = GetContextMenuButtonDefinition("INMotion2009:StandardAddInServer:TraceSettingsButton");
+                m_showMarkerButton = GetContextMenuButtonDefinition("INMotion2009:StandardAddInServer:ShowMarkerButton");
+                m_hideMarkerButton = GetContextMenuButtonDefinition("INMotion2009:StandardAddInServer:HideMarkerButton");
+                m_showForceTorqueGraphButton = GetContextMenuButtonDefinition("INMotion2009:StandardAddInServer:ShowForceTorqueGraphButton");
+                m_addJointForceButton = GetContextMenuButtonDefinition("INMotion2009:StandardAddInServer:AddJointForceButton");
+                m_addJointLinearSpringButton = GetContextMenuButtonDefinition("INMotion2009:StandardAddInServer:AddJointLinearSpringButton");
+                m_addJointLinearDamperButton = GetContextMenuButtonDefinition("INMotion2009:StandardAddInServer:AddJointLinearDamperButton");
+                m_addJointTorqueButton = GetContextMenuButtonDefinition("INMotion2009:StandardAddInServer:AddJointTorqueButton");
+                m_addJointRotarySpringButton = GetContextMenuButtonDefinition("INMotion2009:StandardAddInServer:AddJointRotarySpringButton");
+                m_addJointRotaryDamperButton = GetContextMenuButtonDefinition("INMotion2009:StandardAddInServer:AddJointRotaryDamperButton");
+                m_deleteDynamicPropertyButton = GetContextMenuButtonDefinition("INMotion2009:StandardAddInServer:DeleteDynamicPropertyButton");
+                m_deleteMotionButton = GetContextMenuButtonDefinition("INMotion2009:StandardAddInServer:DeleteMotionButton");
+                m_allowZRotationButton = GetContextMenuButtonDefinition("INMotion2009:StandardAddInServer:AllowZRotationButton");
+
+                m_simulationSettingsClass = new SimulationSettingsClass();
+                m_suppressedConstraintsList = new List<AssemblyConstraint>();
+                m_browserNodesIdDictionary = new Dictionary<int, string>();
+                m_simulationFrameClassList = new List<SimulationFrameClass>();
+                m_inputAssemblyConfigurationsList = new List<InputAssemblyConfigurationClass>();
+                m_markerClassList = new List<MarkerClass>();
+                m_occurrenceClassList = new List<OccurrenceClass>();
+                m_constraintClassList = new List<ConstraintClass>();
+
+                AddGraphics("INMotionTraces", out m_graphicsDataSetsTrace, out m_clientGraphicsTrace);
+                AddGraphics("INMotionMarkerHighlight", out m_graphicsDataSetsMarkerHighlight, out m_clientGraphicsMarkerHighlight);
+                AddGraphics("INMotionMarkers", out m_graphicsDataSetsOccurrenceNilMarkers, out m_clientGraphicsOccurrenceNilMarkers);
+                m_colorSetX = m_graphicsDataSetsOccurrenceNilMarkers.CreateColorSet(1);
+                m_colorSetX.Add(1, 255, 0, 0);
+                m_colorSetY = m_graphicsDataSetsOccurrenceNilMarkers.CreateColorSet(2);
+                m_colorSetY.Add(1, 0, 255, 0);
+                m_colorSetZ = m_graphicsDataSetsOccurrenceNilMarkers.CreateColorSet(3);
+                m_colorSetZ.Add(1, 0, 0, 255);
+
+                ReadGravityAttribute();
+                ReadSimSettingsAttribute();
+                ReadMarkerSettingsAttribute();
+                m_highlightMarkerTimer = new System.Windows.Forms.Timer();
+                m_highlightMarkerTimer.Tick += new EventHandler(m_highlightMarkerTimer_Tick);
+                UpdateMarkerHighlightTimer();
+
+                m_INMotionBrowserPane = CheckINMotionBrowserInDocument();
+                if (m_INMotionBrowserPane != null)
+                {
+                    PopulateExistingINMotionBrowser();
+                }
+                else
+                {
+                    PopulateNewINMotionBrowser();
+                }
+                BuildOccurrenceNodes(m_occurrences, m_BrowserNode_movable, 0, null);
+                BuildConstraintNodes();
+                ReadConstraintsAttribute();
+                m_INMotionBrowserPane.Activate();
+            }
+            catch (Exception e)
+            {
+                MessageBox.Show(e.ToString());
+            }
+            InventorButton.SplashFormClose();
+        }
+
+        //Graphics data sets and client graphics of the assembly, replacing those of an earlier session.
+        private void AddGraphics(string _identifier, out GraphicsDataSets _graphicsDataSets, out ClientGraphics _clientGraphics)
+        {
+            m_graphicsIdentifier = _identifier;
+            DeleteGraphicsDataAndClientGraphics(m_assemblyDocument);
+            _graphicsDataSets = m_assemblyDocument.GraphicsDataSetsCollection.Add(_identifier);
+            _clientGraphics = m_assemblyDocument.ComponentDefinition.ClientGraphicsCollection.Add(_identifier);
+        }
+
         private void m_userInputEvents_OnDrag(DragStateEnum DragState, ShiftStateEnum ShiftKeys, Point ModelPosition, Point2d ViewPosition, View View, NameValueMap AdditionalInfo, out HandlingCodeEnum HandlingCode)
         {
             HandlingCode = HandlingCodeEnum.kEventHandled;

@@ -1,0 +1,7 @@
+namespace INMotion2009Project
+{
+    //One solved frame of the simulation.
+    public class SimulationFrameClass
+    {
+    }
+}
