@@ -70,6 +70,7 @@ namespace INMotion2009Addin.Tests
                 s.AddDynamicPropertyBrowserNode(cylindrical, cylindrical.LinearSpringPropertyClass);
                 s.SaveINMotionData();
 
+                f.Leave();
                 InventorButton.RemoveMotionSessionClass(s);
                 MotionSessionClass read = f.Enter();
 

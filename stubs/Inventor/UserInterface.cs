@@ -235,6 +235,7 @@ namespace Inventor
             set
             {
                 Environment old = m_activeEnvironment;
+                if (value == old) return;
                 UserInterfaceEvents.FireEnvironmentChange(old, EnvironmentStateEnum.kSuspendEnvironmentState, EventTimingEnum.kBefore);
                 UserInterfaceEvents.FireEnvironmentChange(value, EnvironmentStateEnum.kActivateEnvironmentState, EventTimingEnum.kBefore);
                 m_activeEnvironment = value;

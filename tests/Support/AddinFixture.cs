@@ -13,6 +13,7 @@ using Xunit;
 
 namespace INMotion2009Addin.Tests
 {
+    // The add-in in the Inventor stand-in, on an assembly that build makes.
     public class AddinFixture : IDisposable
     {
         public readonly Inventor.Application App = new Inventor.Application();
@@ -25,34 +26,72 @@ namespace INMotion2009Addin.Tests
             InventorButton.ClientId = "{4bd62358-648c-41fd-a81e-8a6e335db9c4}";
             InventorButton.InstantiateMotionClassList();
             InventorButton.WindowsWrapperForForm = new WindowsWrapperForForm(App.MainFrameHWND);
+            MakeButtons();
+            MakeEnvironment();
             Assembly = build(App);
+        }
+
+        // The buttons, as LoadINMotionAddin will make them (until issue "Start").
+        private void MakeButtons()
+        {
+            CommandCategory contextMenu = App.CommandManager.CommandCategories.Cast<CommandCategory>().First(c => c.InternalName == "fwxcontextmenucategory");
+            contextMenu.Add(new SetRotationButton("Set Rotation", Name("SetRotationButton"), CommandTypesEnum.kShapeEditCmdType, InventorButton.ClientId, "Sets a rotation on the joint", "Set Rotation", ButtonDisplayEnum.kAlwaysDisplayText).ButtonDefinition);
+            contextMenu.Add(new SetTranslationButton("Set Translation", Name("SetTranslationButton"), CommandTypesEnum.kShapeEditCmdType, InventorButton.ClientId, "Sets a translation on the joint", "Set Translation", ButtonDisplayEnum.kAlwaysDisplayText).ButtonDefinition);
+            contextMenu.Add(new DeleteMotionButton("Delete Motion", Name("DeleteMotionButton"), CommandTypesEnum.kShapeEditCmdType, InventorButton.ClientId, "Deletes the motion", "Delete Motion", ButtonDisplayEnum.kAlwaysDisplayText).ButtonDefinition);
+            contextMenu.Add(new AllowZRotationButton("Allow Z Rotation", Name("AllowZRotationButton"), CommandTypesEnum.kShapeEditCmdType, InventorButton.ClientId, "Allows or locks the joint's Z rotation", "Allow Z Rotation", ButtonDisplayEnum.kAlwaysDisplayText).ButtonDefinition);
+        }
+        private static string Name(string buttonClass) { return "INMotion2009:StandardAddInServer:" + buttonClass; }
+
+        // The user right-clicks a node of the IN-Motion pane and chooses a command of its menu.
+        public CommandBar RightClick(BrowserNode node) { return App.HostWindow.RightClick(node); }
+        public static IEnumerable<string> Commands(CommandBar menu) { return menu.Controls.Cast<CommandBarControl>().Where(c => c.ControlDefinition != null).Select(c => c.DisplayName); }
+        public void Choose(BrowserNode node, string command)
+        {
+            CommandBarControl control = RightClick(node).Controls.Cast<CommandBarControl>().FirstOrDefault(c => c.ControlDefinition != null && c.DisplayName == command);
+            Assert.True(control != null, command + " is not on the menu of " + node.BrowserNodeDefinition.Label);
+            control.ControlDefinition.Execute();
         }
 
         public MotionSessionClass Session { get { return InventorButton.GetMotionSessionClass(); } }
         public BrowserNode Top { get { return Session.INMotionBrowserPane.TopNode; } }
 
-        // As StandardAddInServer.m_userInterfaceEvents_OnEnvironmentChange on activating IN-Motion.
+        // The user switches the assembly to IN-Motion, and back to the assembly environment.
         public MotionSessionClass Enter()
         {
-            MotionSessionClass session = InventorButton.GetMotionSessionClass();
-            if (session == null)
-            {
-                InventorButton.SplashFormStart();
-                session = new MotionSessionClass(App);
-                InventorButton.MotionSessionClassList.Add(session);
-                session.UpdateMotionBrowser();
-            }
-            else
-            {
-                session.RefreshOccurrencesAndConstraintsNodes();
-            }
-            return session;
+            App.UserInterfaceManager.ActiveEnvironment = App.UserInterfaceManager.Environments["INxMotionEnvironment"];
+            return Session;
         }
-
-        // As the handler on suspending IN-Motion.
         public void Leave()
         {
-            InventorButton.GetMotionSessionClass().RestoreAssemblyModelBrowserPane();
+            App.UserInterfaceManager.ActiveEnvironment = App.UserInterfaceManager.Environments["AMxAssemblyEnvironment"];
+        }
+
+        // The IN-Motion environment and StandardAddInServer's handler of its activation and suspension,
+        // as LoadINMotionAddin will make and hook them (until issue "Start").
+        private void MakeEnvironment()
+        {
+            App.UserInterfaceManager.ParallelEnvironments.Add(App.UserInterfaceManager.Environments.Add("IN-Motion", "INxMotionEnvironment", InventorButton.ClientId));
+            App.UserInterfaceManager.UserInterfaceEvents.OnEnvironmentChange += delegate (Inventor.Environment environment, EnvironmentStateEnum state, EventTimingEnum timing, NameValueMap context, out HandlingCodeEnum handling)
+            {
+                handling = HandlingCodeEnum.kEventHandled;
+                if (environment.InternalName != "INxMotionEnvironment" || timing != EventTimingEnum.kBefore) return;
+                MotionSessionClass session = InventorButton.GetMotionSessionClass();
+                if (state == EnvironmentStateEnum.kSuspendEnvironmentState)
+                {
+                    session.RestoreAssemblyModelBrowserPane();
+                }
+                else if (session == null)
+                {
+                    InventorButton.SplashFormStart();
+                    session = new MotionSessionClass(App);
+                    InventorButton.MotionSessionClassList.Add(session);
+                    session.UpdateMotionBrowser();
+                }
+                else
+                {
+                    session.RefreshOccurrencesAndConstraintsNodes();
+                }
+            };
         }
 
         // No message box that the test did not take.
@@ -107,22 +146,39 @@ namespace INMotion2009Addin.Tests
             return seen;
         }
 
+        // One answer a tick, to the newest form shown.
         private void Answer()
         {
-            foreach (Form form in System.Windows.Forms.Application.OpenForms.Cast<Form>().ToList())
+            Form form = System.Windows.Forms.Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Visible);
+            if (form == null) return;
+            if (form.GetType().Name == "MessageBoxForm")
             {
-                if (!form.Visible) continue;
-                if (form.GetType().Name == "MessageBoxForm")
-                {
-                    FieldInfo text = form.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance);
-                    Messages.Add(form.Text + ": " + (text == null ? "" : text.GetValue(form)));
-                    form.Close();
-                }
-                else if (m_answers.Count > 0 && m_answers.Peek().Key.IsInstanceOfType(form))
-                {
-                    m_answers.Dequeue().Value(form);
-                }
+                FieldInfo text = form.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance);
+                Messages.Add(form.Text + ": " + (text == null ? "" : text.GetValue(form)));
+                form.Close();
             }
+            else if (m_answers.Count > 0 && m_answers.Peek().Key.IsInstanceOfType(form))
+            {
+                // Posted, so that a message box the answer opens is answered in its turn.
+                Action<Form> answer = m_answers.Dequeue().Value;
+                form.BeginInvoke(new MethodInvoker(() => answer(form)));
+            }
+        }
+
+        // What the user does in a dialog, by the names of its controls.
+        public static void Type(Form dialog, string textBox, string text) { Find<TextBox>(dialog, textBox).Text = text; }
+        public static void Pick(Form dialog, string comboBox, int index) { Find<ComboBox>(dialog, comboBox).SelectedIndex = index; }
+        public static void Check(Form dialog, string name, bool value = true)
+        {
+            Control c = Find<Control>(dialog, name);
+            if (c is CheckBox) ((CheckBox)c).Checked = value; else ((RadioButton)c).Checked = value;
+        }
+        public static void Click(Form dialog, string button) { Find<Button>(dialog, button).PerformClick(); }
+        public static T Find<T>(Form dialog, string name) where T : Control
+        {
+            Control[] found = dialog.Controls.Find(name, true);
+            Assert.True(found.Length == 1, "no control " + name + " in " + dialog.Text);
+            return (T)found[0];
         }
 
         public void Dispose() { m_timer.Stop(); m_timer.Dispose(); }
