@@ -1,0 +1,53 @@
+using System;
+using System.Windows.Forms;
+
+using Inventor;
+
+namespace INMotion2009Project
+{
+	public class AddJointRotarySpringButton: InventorButton
+	{
+		#region AddJointRotarySpringButton Constructors
+
+		/// <summary>
+		/// Constructor of AddJointRotarySpringButton without icons.
+		/// </summary>
+		public AddJointRotarySpringButton(string displayName, string internalName, CommandTypesEnum commandType,
+			string clientId, string description, string tooltip, ButtonDisplayEnum buttonDisplayType)
+			: base(displayName, internalName, commandType, clientId, description, tooltip, buttonDisplayType)
+		{
+		}
+		#endregion
+
+		#region ButtonDefinition_OnExecute Event Handler
+		/// <summary>
+		/// This function is executed when the user clicks on the 
+		/// AddJointRotarySpringButton button on the context menu
+		/// </summary>
+		/// <param name="context">NameValueMap object that provides additional context information. 
+		/// This argument is Nothing when called from the user interface.</param>
+		protected override void ButtonDefinition_OnExecute(NameValueMap context)
+		{
+			try
+			{
+				m_motionSessionClass = GetMotionSessionClass();
+				BrowserNodeDefinition browserNodeDefinition = m_motionSessionClass.GetSelectedNodeDefinition();
+				ConstraintClass constraintClass = null;
+				if (browserNodeDefinition.ToolTipText == "Rotary Spring")
+				{
+					constraintClass = m_motionSessionClass.GetConstraintClassFromRotarySpringNodeDefinition(browserNodeDefinition);
+				}
+				else
+				{
+					constraintClass = m_motionSessionClass.GetConstraintClassFromNodeDefinition(browserNodeDefinition);
+				}
+				ShowCommandDialogModal(new DynamicPropertyCmdDlg(m_motionSessionClass, constraintClass, "Rotary Spring"));
+			}
+			catch (Exception e)
+			{
+				MessageBox.Show(e.ToString());
+			}
+		}
+		#endregion
+	}
+}

@@ -1,0 +1,53 @@
+using System;
+using System.Windows.Forms;
+
+using Inventor;
+
+namespace INMotion2009Project
+{
+	public class AddJointTorqueButton: InventorButton
+	{
+		#region AddJointTorqueButton Constructors
+
+		/// <summary>
+		/// Constructor of AddJointTorqueButton without icons.
+		/// </summary>
+		public AddJointTorqueButton(string displayName, string internalName, CommandTypesEnum commandType,
+			string clientId, string description, string tooltip, ButtonDisplayEnum buttonDisplayType)
+			: base(displayName, internalName, commandType, clientId, description, tooltip, buttonDisplayType)
+		{
+		}
+		#endregion
+
+		#region ButtonDefinition_OnExecute Event Handler
+		/// <summary>
+		/// This function is executed when the user clicks on the 
+		/// AddJointTorqueButton button on the context menu
+		/// </summary>
+		/// <param name="context">NameValueMap object that provides additional context information. 
+		/// This argument is Nothing when called from the user interface.</param>
+		protected override void ButtonDefinition_OnExecute(NameValueMap context)
+		{
+			try
+			{
+				m_motionSessionClass = GetMotionSessionClass();
+				BrowserNodeDefinition browserNodeDefinition = m_motionSessionClass.GetSelectedNodeDefinition();
+				ConstraintClass constraintClass = null;
+				if (browserNodeDefinition.ToolTipText == "Torque")
+				{
+					constraintClass = m_motionSessionClass.GetConstraintClassFromTorqueNodeDefinition(browserNodeDefinition);
+				}
+				else
+				{
+					constraintClass = m_motionSessionClass.GetConstraintClassFromNodeDefinition(browserNodeDefinition);
+				}
+				ShowCommandDialogModal(new DynamicPropertyCmdDlg(m_motionSessionClass, constraintClass, "Torque"));
+			}
+			catch (Exception e)
+			{
+				MessageBox.Show(e.ToString());
+			}
+		}
+		#endregion
+	}
+}
