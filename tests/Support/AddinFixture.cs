@@ -46,12 +46,23 @@ namespace INMotion2009Addin.Tests
             contextMenu.Add(new AddJointRotarySpringButton("Add Rotary Spring", Name("AddJointRotarySpringButton"), CommandTypesEnum.kShapeEditCmdType, InventorButton.ClientId, "Adds a rotary spring to the joint", "Add Rotary Spring", ButtonDisplayEnum.kAlwaysDisplayText).ButtonDefinition);
             contextMenu.Add(new AddJointRotaryDamperButton("Add Rotary Damper", Name("AddJointRotaryDamperButton"), CommandTypesEnum.kShapeEditCmdType, InventorButton.ClientId, "Adds a rotary damper to the joint", "Add Rotary Damper", ButtonDisplayEnum.kAlwaysDisplayText).ButtonDefinition);
             contextMenu.Add(new DeleteDynamicPropertyButton("Delete Property", Name("DeleteDynamicPropertyButton"), CommandTypesEnum.kShapeEditCmdType, InventorButton.ClientId, "Deletes the force, torque, spring or damper", "Delete Property", ButtonDisplayEnum.kAlwaysDisplayText).ButtonDefinition);
+            contextMenu.Add(new ShowMarkerButton("Show Marker", Name("ShowMarkerButton"), CommandTypesEnum.kQueryOnlyCmdType, InventorButton.ClientId, "Shows the marker", "Show Marker", ButtonDisplayEnum.kAlwaysDisplayText).ButtonDefinition);
+            contextMenu.Add(new HideMarkerButton("Hide Marker", Name("HideMarkerButton"), CommandTypesEnum.kQueryOnlyCmdType, InventorButton.ClientId, "Hides the marker", "Hide Marker", ButtonDisplayEnum.kAlwaysDisplayText).ButtonDefinition);
+            contextMenu.Add(new TraceSettingsButton("Trace Settings", Name("TraceSettingsButton"), CommandTypesEnum.kQueryOnlyCmdType, InventorButton.ClientId, "Traces the marker during playback", "Trace Settings", ButtonDisplayEnum.kAlwaysDisplayText).ButtonDefinition);
+            new ShowGravitySettingsButton("Gravity", Name("ShowGravitySettingsButton"), CommandTypesEnum.kShapeEditCmdType, InventorButton.ClientId, "Gravity of the simulation", "Gravity", ButtonDisplayEnum.kAlwaysDisplayText);
+            new EditMarkerSizeButton("Marker Size", Name("EditMarkerSizeButton"), CommandTypesEnum.kQueryOnlyCmdType, InventorButton.ClientId, "Size and highlight of the markers", "Marker Size", ButtonDisplayEnum.kAlwaysDisplayText);
+            new MotionBrowserShowButton("IN-Motion Browser", Name("MotionBrowserShowButton"), CommandTypesEnum.kQueryOnlyCmdType, InventorButton.ClientId, "Shows the IN-Motion browser", "IN-Motion Browser", ButtonDisplayEnum.kAlwaysDisplayText);
+            new DeleteTracesButton("Delete Traces", Name("DeleteTracesButton"), CommandTypesEnum.kQueryOnlyCmdType, InventorButton.ClientId, "Deletes the markers' traces", "Delete Traces", ButtonDisplayEnum.kAlwaysDisplayText);
+            new ShowINMotionHelpButton("Help", Name("ShowINMotionHelpButton"), CommandTypesEnum.kQueryOnlyCmdType, InventorButton.ClientId, "IN-Motion help", "Help", ButtonDisplayEnum.kAlwaysDisplayText);
+            new ShowAboutINMotionButton("About IN-Motion", Name("ShowAboutINMotionButton"), CommandTypesEnum.kQueryOnlyCmdType, InventorButton.ClientId, "About IN-Motion", "About IN-Motion", ButtonDisplayEnum.kAlwaysDisplayText);
         }
         private static string Name(string buttonClass) { return "INMotion2009:StandardAddInServer:" + buttonClass; }
 
         // The user right-clicks a node of the IN-Motion pane and chooses a command of its menu.
         public CommandBar RightClick(BrowserNode node) { return App.HostWindow.RightClick(node); }
         public static IEnumerable<string> Commands(CommandBar menu) { return menu.Controls.Cast<CommandBarControl>().Where(c => c.ControlDefinition != null).Select(c => c.DisplayName); }
+        // The user clicks a button of the IN-Motion command bar.
+        public void Run(string buttonClass) { App.CommandManager.ControlDefinitions[Name(buttonClass)].Execute(); }
         public void Choose(BrowserNode node, string command)
         {
             CommandBarControl control = RightClick(node).Controls.Cast<CommandBarControl>().FirstOrDefault(c => c.ControlDefinition != null && c.DisplayName == command);
