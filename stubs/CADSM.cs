@@ -1,6 +1,6 @@
 // Stand-in for the CADSM motion solver (namespace INMotion2009). It records the model the add-in hands it:
-// the assembly, its parts and markers, joints, prescribed motions and force elements. It computes no
-// masses, gravity or constraint forces.
+// the assembly, its parts and markers, joints, prescribed motions and force elements, and plays back the
+// prescribed motions (CSMRun.cs). It computes no masses, gravity or constraint forces.
 using System.Collections.Generic;
 
 namespace INMotion2009
@@ -44,6 +44,11 @@ namespace INMotion2009
         public CSMSimulation SimulationParameters() { return Simulation; }
 
         internal int NextSerial() { return ++m_serial; }
+
+        // Runs from Tstart to Tend in frames Hout apart; returns the number of frames.
+        public int Simulate() { return new CSMRun(this).Run(); }
+        internal List<double> FrameTimes = new List<double>();
+        public double FrameTime(int frame) { return FrameTimes[frame]; }
         private static T Add<T, TBase>(List<TBase> list, T item) where T : TBase { list.Add(item); return item; }
     }
 
@@ -55,6 +60,9 @@ namespace INMotion2009
         public string Name { get; set; }
         // The part's pose in the assembly (row by row, metres).
         public double[] MFf { get; set; }
+        internal List<double[]> FramePoses = new List<double[]>();
+        // The part's pose at a frame of the last run.
+        public double[] FrameMFf(int frame) { return FramePoses[frame]; }
         public CSMMarker AddMarker()
         {
             CSMMarker m = new CSMMarker(m_assembly, this);
@@ -75,7 +83,16 @@ namespace INMotion2009
         public string FullName() { return (Part == null ? "Ground" : Part.Name) + "." + Name + "#" + m_serial; }
     }
 
-    public class CSMJoint
+    // The force along, and torque about, marker J's z axis that an element reported at each frame of the last run.
+    public class CSMFrameResults
+    {
+        internal List<double[]> FrameValues = new List<double[]>();
+        public double FrameForcez(int frame) { return FrameValues[frame][0]; }
+        public double FrameTorquez(int frame) { return FrameValues[frame][1]; }
+    }
+
+    // Joint reactions are zero: the stand-in computes no dynamics.
+    public class CSMJoint : CSMFrameResults
     {
         public string Name { get; set; }
         public string MarkerI { get; set; }
@@ -107,7 +124,7 @@ namespace INMotion2009
     public class CSMTranslationalMotion { public string Translation { get; set; } }
     public class CSMAllowZRotation : CSMJoint { }
 
-    public class CSMForceTorqueGeneral
+    public class CSMForceTorqueGeneral : CSMFrameResults
     {
         public string Name { get; set; }
         public string MarkerI { get; set; }

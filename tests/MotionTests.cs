@@ -16,7 +16,7 @@ namespace INMotion2009Addin.Tests
             return CSMExpression.Evaluate(expression, new Dictionary<string, double> { { "time", time } });
         }
 
-        private static void SetConstantRotation(AddinFixture f, BrowserNode joint, string degreesPerSecond)
+        internal static void SetConstantRotation(AddinFixture f, BrowserNode joint, string degreesPerSecond)
         {
             f.Dialogs.Expect<MotionCmdDlg>(d => { Type(d, "ConstantTextBox", degreesPerSecond); Pick(d, "ConstantUnitComboBox", 0); Click(d, "OKButton"); });
             f.Choose(joint, "Set Rotation");

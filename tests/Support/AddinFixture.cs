@@ -55,6 +55,7 @@ namespace INMotion2009Addin.Tests
             new DeleteTracesButton("Delete Traces", Name("DeleteTracesButton"), CommandTypesEnum.kQueryOnlyCmdType, InventorButton.ClientId, "Deletes the markers' traces", "Delete Traces", ButtonDisplayEnum.kAlwaysDisplayText);
             new ShowINMotionHelpButton("Help", Name("ShowINMotionHelpButton"), CommandTypesEnum.kQueryOnlyCmdType, InventorButton.ClientId, "IN-Motion help", "Help", ButtonDisplayEnum.kAlwaysDisplayText);
             new ShowAboutINMotionButton("About IN-Motion", Name("ShowAboutINMotionButton"), CommandTypesEnum.kQueryOnlyCmdType, InventorButton.ClientId, "About IN-Motion", "About IN-Motion", ButtonDisplayEnum.kAlwaysDisplayText);
+            new ShowSimulationAndPlaybackDeckButton("Simulation and Playback", Name("ShowSimulationAndPlaybackDeckButton"), CommandTypesEnum.kShapeEditCmdType, InventorButton.ClientId, "Simulates and plays back the motion", "Simulation and Playback", ButtonDisplayEnum.kAlwaysDisplayText);
         }
         private static string Name(string buttonClass) { return "INMotion2009:StandardAddInServer:" + buttonClass; }
 

@@ -41,12 +41,12 @@ namespace INMotion2009Addin.Tests
             return m;
         }
 
-        // A grounded base and an arm on an Insert about the z axis, the arm reaching out along x.
+        // A grounded base and an arm on an Insert about the z axis through (0, 0, 1), the arm placed at (5, 0, 1).
         public static StandInAssembly Crank(Application app)
         {
             StandInAssembly a = new StandInAssembly(app);
             ComponentOccurrence b = a.Place("Base.ipt", null, true);
-            ComponentOccurrence arm = a.Place("Arm.ipt", a.Pose(0, 0, 0, 1));
+            ComponentOccurrence arm = a.Place("Arm.ipt", a.Pose(0, 5, 0, 1));
             a.Constraints.AddInsertConstraint(a.CircleEdge(b, a.P(0, 0, 1), a.V(0, 0, 1), 1), a.CircleEdge(arm, a.P(0, 0, 1), a.V(0, 0, 1), 1), true, 0);
             return a;
         }

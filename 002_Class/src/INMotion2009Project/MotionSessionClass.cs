@@ -3507,7 +3507,7 @@ namespace INMotion2009Project
         }
         public void DisplayInputAssemblyConfiguration()
         {
-            InputAssemblyConfigurationClass inputAssemblyConfigurationClass = m_inputAssemblyConfigurationsList[m_inputAssemblyConfigurationIndex];
+            InputAssemblyConfigurationClass inputAssemblyConfigurationClass = m_inputAssemblyConfigurationsList[m_inputAssemblyConfigurationIndex - 1];
 
             ComponentOccurrence _currentOccurrence;
             Matrix _transformation = m_OTG.CreateMatrix();

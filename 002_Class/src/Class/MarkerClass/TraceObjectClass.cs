@@ -23,6 +23,11 @@ namespace INMotion2009Project
             get { return m_coordinateSet; }
         }
 
+        public void AddPoint(Point _point)
+        {
+            m_coordinateSet.Add(m_coordinateSet.Count + 1, _point);
+        }
+
         public void ClearCoordinateSet()
         {
             if (m_coordinateSet != null)
