@@ -104,8 +104,8 @@ namespace INMotion2009Addin.Tests
             using (AddinFixture f = new AddinFixture(StandInAssembly.Crank))
             {
                 f.Enter();
-                Assert.Equal(new[] { "Show Marker", "Trace Settings" }, Commands(f.RightClick(ArmMarker(f))));
-                Assert.Equal(new[] { "Show Marker" }, Commands(f.RightClick(Node(f.Top, "Grounded", "Base:1", "Markers", "Insert:1"))));
+                Assert.Equal(new[] { "Show Marker", "Trace Settings", "Show Plot", "Delete Plot" }, Commands(f.RightClick(ArmMarker(f))));
+                Assert.Equal(new[] { "Show Marker", "Show Plot", "Delete Plot" }, Commands(f.RightClick(Node(f.Top, "Grounded", "Base:1", "Markers", "Insert:1"))));
             }
         }
 

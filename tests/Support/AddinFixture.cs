@@ -56,6 +56,9 @@ namespace INMotion2009Addin.Tests
             new ShowINMotionHelpButton("Help", Name("ShowINMotionHelpButton"), CommandTypesEnum.kQueryOnlyCmdType, InventorButton.ClientId, "IN-Motion help", "Help", ButtonDisplayEnum.kAlwaysDisplayText);
             new ShowAboutINMotionButton("About IN-Motion", Name("ShowAboutINMotionButton"), CommandTypesEnum.kQueryOnlyCmdType, InventorButton.ClientId, "About IN-Motion", "About IN-Motion", ButtonDisplayEnum.kAlwaysDisplayText);
             new ShowSimulationAndPlaybackDeckButton("Simulation and Playback", Name("ShowSimulationAndPlaybackDeckButton"), CommandTypesEnum.kShapeEditCmdType, InventorButton.ClientId, "Simulates and plays back the motion", "Simulation and Playback", ButtonDisplayEnum.kAlwaysDisplayText);
+            contextMenu.Add(new ShowPlotButton("Show Plot", Name("ShowPlotButton"), CommandTypesEnum.kQueryOnlyCmdType, InventorButton.ClientId, "Plots the marker's position", "Show Plot", ButtonDisplayEnum.kAlwaysDisplayText).ButtonDefinition);
+            contextMenu.Add(new DeletePlotButton("Delete Plot", Name("DeletePlotButton"), CommandTypesEnum.kQueryOnlyCmdType, InventorButton.ClientId, "Deletes the marker's plot", "Delete Plot", ButtonDisplayEnum.kAlwaysDisplayText).ButtonDefinition);
+            contextMenu.Add(new ShowForceTorqueGraphButton("Force/Torque Graph", Name("ShowForceTorqueGraphButton"), CommandTypesEnum.kQueryOnlyCmdType, InventorButton.ClientId, "Graphs the force and torque", "Force/Torque Graph", ButtonDisplayEnum.kAlwaysDisplayText).ButtonDefinition);
         }
         private static string Name(string buttonClass) { return "INMotion2009:StandardAddInServer:" + buttonClass; }
 

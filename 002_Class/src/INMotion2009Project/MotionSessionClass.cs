@@ -2073,6 +2073,7 @@ namespace INMotion2009Project
                             {
                                 CommandBar.Controls.AddButton(this.m_traceSettingsButton); }
                             CommandBar.Controls.AddButton(this.m_showPlotButton);
+                            CommandBar.Controls.AddButton(this.m_deletePlotButton);
 
                             break;
                         case "Rotation":

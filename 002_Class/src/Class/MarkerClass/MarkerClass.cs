@@ -18,6 +18,7 @@ namespace INMotion2009Project
         private GraphicsCoordinateSet[] m_axisCoordinateSets;
         private CSMMarker m_CADSMMarker;
         private TraceObjectClass m_traceObjectClass;
+        private PlotCmdDlg m_plotCmdDlg;
 
         public MarkerClass(int _index, ComponentOccurrence _occurrence, BrowserNode _browserNode, bool _isDefaultMarker, bool _isOccurrenceNil, Inventor.Application _inventorApplication, Matrix _transformationf)
         {
@@ -37,6 +38,7 @@ namespace INMotion2009Project
         public Matrix TransformationMatrixf { get { return m_transformationMatrixf; } }
         public CSMMarker CADSMMarker { get { return m_CADSMMarker; } set { m_CADSMMarker = value; } }
         public TraceObjectClass TraceObjectClass { get { return m_traceObjectClass; } set { m_traceObjectClass = value; } }
+        public PlotCmdDlg PlotCmdDlg { get { return m_plotCmdDlg; } set { m_plotCmdDlg = value; } }
 
         //The marker's frame in the assembly, as its occurrence is placed now.
         public Matrix GetAssemblyTransformation()
