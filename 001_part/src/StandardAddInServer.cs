@@ -13,6 +13,7 @@ namespace INMotion2009Addin
     using Microsoft.Win32;
 
     using Inventor;
+    using Attribute = System.Attribute;
 
     using stdole;
 
@@ -379,7 +380,7 @@ namespace INMotion2009Addin
             HandlingCode = HandlingCodeEnum.kEventHandled;
             if (((Document)DocumentObject).DocumentType == DocumentTypeEnum.kAssemblyDocumentObject & BeforeOrAfter == EventTimingEnum.kBefore)
             {
-                foreach (MotionSessionClass motion_sessionClass in InventorButton.MotionSessionClassList)
+                foreach (MotionSessionClass motion_sessionClass in InventorButton.MotionSessionClassList.ToArray())
                 {
                     if (motion_sessionClass.DocumentName == ((Document)DocumentObject).FullFileName)
                     {
@@ -395,7 +396,7 @@ namespace INMotion2009Addin
             HandlingCode = HandlingCodeEnum.kEventHandled;
             if (((Document)DocumentObject).DocumentType == DocumentTypeEnum.kAssemblyDocumentObject & BeforeOrAfter == EventTimingEnum.kBefore)
             {
-                foreach (MotionSessionClass motion_sessionClass in InventorButton.MotionSessionClassList)
+                foreach (MotionSessionClass motion_sessionClass in InventorButton.MotionSessionClassList.ToArray())
                 {
                     if (motion_sessionClass.DocumentName == ((Document)DocumentObject).FullFileName)
                     {
@@ -604,5 +605,137 @@ namespace INMotion2009Addin
             return guidValue;
         }
         #endregion
+    }
+    public partial class StandardAddInServer
+    {
+        /// <summary>
+        /// Loads the add-in once the licence check has passed: the buttons, the context-menu commands,
+        /// the event handlers, and the first time the IN-Motion command bar and environment.
+        /// </summary>
+        private void LoadINMotionAddin(ApplicationAddInSite addInSiteObject, bool firstTime)
+        {
+            try
+            {
+                m_inventorApplication = addInSiteObject.Application;
+                m_userInterfaceManager = m_inventorApplication.UserInterfaceManager;
+                addInCLSIDString = AddInGuid(this.GetType());
+
+                InventorButton.InventorApplication = m_inventorApplication;
+                InventorButton.ClientId = addInCLSIDString;
+                InventorButton.InstantiateMotionClassList();
+                InventorButton.WindowsWrapperForForm = new WindowsWrapperForForm(m_inventorApplication.MainFrameHWND);
+
+                //Buttons
+                m_showSimulationAndPlaybackButton = new ShowSimulationAndPlaybackDeckButton("Simulation and Playback", "INMotion2009:StandardAddInServer:ShowSimulationAndPlaybackDeckButton", CommandTypesEnum.kShapeEditCmdType,
+                    addInCLSIDString, "Simulates and plays back the motion", "Simulation and Playback", ButtonDisplayEnum.kAlwaysDisplayText);
+                m_showGravitySettingsPanelButton = new ShowGravitySettingsButton("Gravity", "INMotion2009:StandardAddInServer:ShowGravitySettingsButton", CommandTypesEnum.kShapeEditCmdType,
+                    addInCLSIDString, "Gravity of the simulation", "Gravity", ButtonDisplayEnum.kAlwaysDisplayText);
+                m_editMarkerSizePanelButton = new EditMarkerSizeButton("Marker Size", "INMotion2009:StandardAddInServer:EditMarkerSizeButton", CommandTypesEnum.kQueryOnlyCmdType,
+                    addInCLSIDString, "Size and highlight of the markers", "Marker Size", ButtonDisplayEnum.kAlwaysDisplayText);
+                m_motionBrowserShowButton = new MotionBrowserShowButton("IN-Motion Browser", "INMotion2009:StandardAddInServer:MotionBrowserShowButton", CommandTypesEnum.kQueryOnlyCmdType,
+                    addInCLSIDString, "Shows the IN-Motion browser", "IN-Motion Browser", ButtonDisplayEnum.kAlwaysDisplayText);
+                m_deleteTracesButton = new DeleteTracesButton("Delete Traces", "INMotion2009:StandardAddInServer:DeleteTracesButton", CommandTypesEnum.kQueryOnlyCmdType,
+                    addInCLSIDString, "Deletes the markers' traces", "Delete Traces", ButtonDisplayEnum.kAlwaysDisplayText);
+                m_showINMotionHelpButton = new ShowINMotionHelpButton("Help", "INMotion2009:StandardAddInServer:ShowINMotionHelpButton", CommandTypesEnum.kQueryOnlyCmdType,
+                    addInCLSIDString, "IN-Motion help", "Help", ButtonDisplayEnum.kAlwaysDisplayText);
+                m_showAboutINMotionButton = new ShowAboutINMotionButton("About IN-Motion", "INMotion2009:StandardAddInServer:ShowAboutINMotionButton", CommandTypesEnum.kQueryOnlyCmdType,
+                    addInCLSIDString, "About IN-Motion", "About IN-Motion", ButtonDisplayEnum.kAlwaysDisplayText);
+                m_setRotationButton = new SetRotationButton("Set Rotation", "INMotion2009:StandardAddInServer:SetRotationButton", CommandTypesEnum.kShapeEditCmdType,
+                    addInCLSIDString, "Sets a rotation on the joint", "Set Rotation", ButtonDisplayEnum.kAlwaysDisplayText);
+                m_setTranslationButton = new SetTranslationButton("Set Translation", "INMotion2009:StandardAddInServer:SetTranslationButton", CommandTypesEnum.kShapeEditCmdType,
+                    addInCLSIDString, "Sets a translation on the joint", "Set Translation", ButtonDisplayEnum.kAlwaysDisplayText);
+                m_deleteMotionButton = new DeleteMotionButton("Delete Motion", "INMotion2009:StandardAddInServer:DeleteMotionButton", CommandTypesEnum.kShapeEditCmdType,
+                    addInCLSIDString, "Deletes the motion", "Delete Motion", ButtonDisplayEnum.kAlwaysDisplayText);
+                m_allowZRotationButton = new AllowZRotationButton("Allow Z Rotation", "INMotion2009:StandardAddInServer:AllowZRotationButton", CommandTypesEnum.kShapeEditCmdType,
+                    addInCLSIDString, "Allows or locks the joint's Z rotation", "Allow Z Rotation", ButtonDisplayEnum.kAlwaysDisplayText);
+                m_addJointForceButton = new AddJointForceButton("Add Force", "INMotion2009:StandardAddInServer:AddJointForceButton", CommandTypesEnum.kShapeEditCmdType,
+                    addInCLSIDString, "Adds a force along the joint", "Add Force", ButtonDisplayEnum.kAlwaysDisplayText);
+                m_addJointTorqueButton = new AddJointTorqueButton("Add Torque", "INMotion2009:StandardAddInServer:AddJointTorqueButton", CommandTypesEnum.kShapeEditCmdType,
+                    addInCLSIDString, "Adds a torque about the joint", "Add Torque", ButtonDisplayEnum.kAlwaysDisplayText);
+                m_addJointLinearSpringButton = new AddJointLinearSpringButton("Add Linear Spring", "INMotion2009:StandardAddInServer:AddJointLinearSpringButton", CommandTypesEnum.kShapeEditCmdType,
+                    addInCLSIDString, "Adds a linear spring to the joint", "Add Linear Spring", ButtonDisplayEnum.kAlwaysDisplayText);
+                m_addJointLinearDamperButton = new AddJointLinearDamperButton("Add Linear Damper", "INMotion2009:StandardAddInServer:AddJointLinearDamperButton", CommandTypesEnum.kShapeEditCmdType,
+                    addInCLSIDString, "Adds a linear damper to the joint", "Add Linear Damper", ButtonDisplayEnum.kAlwaysDisplayText);
+                m_addJointRotarySpringButton = new AddJointRotarySpringButton("Add Rotary Spring", "INMotion2009:StandardAddInServer:AddJointRotarySpringButton", CommandTypesEnum.kShapeEditCmdType,
+                    addInCLSIDString, "Adds a rotary spring to the joint", "Add Rotary Spring", ButtonDisplayEnum.kAlwaysDisplayText);
+                m_addJointRotaryDamperButton = new AddJointRotaryDamperButton("Add Rotary Damper", "INMotion2009:StandardAddInServer:AddJointRotaryDamperButton", CommandTypesEnum.kShapeEditCmdType,
+                    addInCLSIDString, "Adds a rotary damper to the joint", "Add Rotary Damper", ButtonDisplayEnum.kAlwaysDisplayText);
+                m_deleteDynamicPropertyButton = new DeleteDynamicPropertyButton("Delete Property", "INMotion2009:StandardAddInServer:DeleteDynamicPropertyButton", CommandTypesEnum.kShapeEditCmdType,
+                    addInCLSIDString, "Deletes the force, torque, spring or damper", "Delete Property", ButtonDisplayEnum.kAlwaysDisplayText);
+                m_showMarkerButton = new ShowMarkerButton("Show Marker", "INMotion2009:StandardAddInServer:ShowMarkerButton", CommandTypesEnum.kQueryOnlyCmdType,
+                    addInCLSIDString, "Shows the marker", "Show Marker", ButtonDisplayEnum.kAlwaysDisplayText);
+                m_hideMarkerButton = new HideMarkerButton("Hide Marker", "INMotion2009:StandardAddInServer:HideMarkerButton", CommandTypesEnum.kQueryOnlyCmdType,
+                    addInCLSIDString, "Hides the marker", "Hide Marker", ButtonDisplayEnum.kAlwaysDisplayText);
+                m_traceSettingsButton = new TraceSettingsButton("Trace Settings", "INMotion2009:StandardAddInServer:TraceSettingsButton", CommandTypesEnum.kQueryOnlyCmdType,
+                    addInCLSIDString, "Traces the marker during playback", "Trace Settings", ButtonDisplayEnum.kAlwaysDisplayText);
+                m_showPlotButton = new ShowPlotButton("Show Plot", "INMotion2009:StandardAddInServer:ShowPlotButton", CommandTypesEnum.kQueryOnlyCmdType,
+                    addInCLSIDString, "Plots the marker's position", "Show Plot", ButtonDisplayEnum.kAlwaysDisplayText);
+                m_deletePlotButton = new DeletePlotButton("Delete Plot", "INMotion2009:StandardAddInServer:DeletePlotButton", CommandTypesEnum.kQueryOnlyCmdType,
+                    addInCLSIDString, "Deletes the marker's plot", "Delete Plot", ButtonDisplayEnum.kAlwaysDisplayText);
+                m_showForceTorqueGraphButton = new ShowForceTorqueGraphButton("Force/Torque Graph", "INMotion2009:StandardAddInServer:ShowForceTorqueGraphButton", CommandTypesEnum.kQueryOnlyCmdType,
+                    addInCLSIDString, "Graphs the force and torque", "Force/Torque Graph", ButtonDisplayEnum.kAlwaysDisplayText);
+
+                //Context menu commands, which MotionSessionClass finds in the context menu category
+                CommandCategory contextMenuCategory = GetContextMenuCategory();
+                contextMenuCategory.Add(m_setRotationButton.ButtonDefinition);
+                contextMenuCategory.Add(m_setTranslationButton.ButtonDefinition);
+                contextMenuCategory.Add(m_deleteMotionButton.ButtonDefinition);
+                contextMenuCategory.Add(m_allowZRotationButton.ButtonDefinition);
+                contextMenuCategory.Add(m_addJointForceButton.ButtonDefinition);
+                contextMenuCategory.Add(m_addJointTorqueButton.ButtonDefinition);
+                contextMenuCategory.Add(m_addJointLinearSpringButton.ButtonDefinition);
+                contextMenuCategory.Add(m_addJointLinearDamperButton.ButtonDefinition);
+                contextMenuCategory.Add(m_addJointRotarySpringButton.ButtonDefinition);
+                contextMenuCategory.Add(m_addJointRotaryDamperButton.ButtonDefinition);
+                contextMenuCategory.Add(m_deleteDynamicPropertyButton.ButtonDefinition);
+                contextMenuCategory.Add(m_showMarkerButton.ButtonDefinition);
+                contextMenuCategory.Add(m_hideMarkerButton.ButtonDefinition);
+                contextMenuCategory.Add(m_traceSettingsButton.ButtonDefinition);
+                contextMenuCategory.Add(m_showPlotButton.ButtonDefinition);
+                contextMenuCategory.Add(m_deletePlotButton.ButtonDefinition);
+                contextMenuCategory.Add(m_showForceTorqueGraphButton.ButtonDefinition);
+
+                //User interface events
+                m_userInterfaceEvents = m_userInterfaceManager.UserInterfaceEvents;
+                UserInterfaceEventsSink_OnResetCommandBarsEventDelegate = new UserInterfaceEventsSink_OnResetCommandBarsEventHandler(UserInterfaceEvents_OnResetCommandBars);
+                m_userInterfaceEvents.OnResetCommandBars += UserInterfaceEventsSink_OnResetCommandBarsEventDelegate;
+                m_userInterfaceEvents.OnResetEnvironments += new UserInterfaceEventsSink_OnResetEnvironmentsEventHandler(UserInterfaceEvents_OnResetEnvironments);
+                m_userInterfaceEvents.OnEnvironmentChange += new UserInterfaceEventsSink_OnEnvironmentChangeEventHandler(m_userInterfaceEvents_OnEnvironmentChange);
+
+                //Application events
+                m_applicationEvents = m_inventorApplication.ApplicationEvents;
+                m_applicationEvents.OnActivateDocument += new ApplicationEventsSink_OnActivateDocumentEventHandler(m_applicationEvents_OnActivateDocument);
+                m_applicationEvents.OnNewEditObject += new ApplicationEventsSink_OnNewEditObjectEventHandler(m_applicationEvents_OnNewEditObject);
+                m_applicationEvents.OnTerminateDocument += new ApplicationEventsSink_OnTerminateDocumentEventHandler(m_applicationEvents_OnTerminateDocument);
+                m_applicationEvents.OnCloseDocument += new ApplicationEventsSink_OnCloseDocumentEventHandler(m_applicationEvents_OnCloseDocument);
+                m_applicationEvents.OnSaveDocument += new ApplicationEventsSink_OnSaveDocumentEventHandler(m_applicationEvents_OnSaveDocument);
+
+                IPictureDisp iPictureDisp_am = Microsoft.VisualBasic.Compatibility.VB6.Support.ImageToIPictureDisp(INMotionIconsLibrary.Icons.GetBMPByResourceName("INMotionIconsLibrary.am.bmp"));
+                if (firstTime)
+                {
+                    CommandBar motionAddInCommandBar = m_userInterfaceManager.CommandBars.Add("IN-Motion", "INMotion2009:StandardAddInServer:MotionAddInCommandBar", CommandBarTypeEnum.kRegularCommandBar, addInCLSIDString);
+                    motionAddInCommandBar.Controls.AddButton(m_showSimulationAndPlaybackButton.ButtonDefinition, 0, false);
+                    motionAddInCommandBar.Controls.AddButton(m_showGravitySettingsPanelButton.ButtonDefinition, 0, false);
+                    motionAddInCommandBar.Controls.AddButton(m_editMarkerSizePanelButton.ButtonDefinition, 0, false);
+                    motionAddInCommandBar.Controls.AddButton(m_motionBrowserShowButton.ButtonDefinition, 0, false);
+                    motionAddInCommandBar.Controls.AddButton(m_deleteTracesButton.ButtonDefinition, 0, false);
+                    motionAddInCommandBar.Controls.AddButton(m_showINMotionHelpButton.ButtonDefinition, 0, false);
+                    motionAddInCommandBar.Controls.AddButton(m_showAboutINMotionButton.ButtonDefinition, 0, false);
+                    CreateINMotionEnvironment(motionAddInCommandBar, addInCLSIDString, iPictureDisp_am);
+                }
+                else if (!CheckINMotionEnvironment())
+                {
+                    CreateINMotionEnvironment(GetMotionAddInCommandBar(), addInCLSIDString, iPictureDisp_am);
+                }
+                else
+                {
+                    CheckAndAddINMotionEnvironmentInParallelEnvironments();
+                }
+            }
+            catch (Exception e)
+            {
+                MessageBox.Show(e.ToString());
+            }
+        }
     }
 }

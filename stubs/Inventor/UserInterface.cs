@@ -327,6 +327,7 @@ namespace Inventor
     {
         public CommandBarControl AddButton(ButtonDefinition ButtonDefinition, int Before = 0, bool UseLargeIcon = false)
         {
+            if (ButtonDefinition == null) throw new ArgumentNullException("ButtonDefinition");
             CommandBarControl c = new CommandBarControl(this, ButtonDefinition);
             if (Before > 0) Items.Insert(Before - 1, c); else Items.Add(c);
             Host.Changed();

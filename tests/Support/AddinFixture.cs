@@ -1,11 +1,12 @@
-// Test helper: the add-in in the Inventor stand-in, entering and leaving IN-Motion the way
-// StandardAddInServer's environment handler does, and a driver for the dialogs a job opens.
+// Test helper: the add-in loaded in the Inventor stand-in as Inventor loads it (behind the licence check),
+// entering and leaving IN-Motion through the host, and a driver for the dialogs a job opens.
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 using Inventor;
+using INMotion2009Addin;
 using INMotion2009Project;
 using Xunit;
 
@@ -20,56 +21,34 @@ namespace INMotion2009Addin.Tests
         public readonly DialogDriver Dialogs = new DialogDriver();
         public StandInAssembly Assembly;
 
-        public AddinFixture(Func<Inventor.Application, StandInAssembly> build)
+        public readonly StandardAddInServer Server = new StandardAddInServer();
+
+        // The licence stand-in refuses, so the add-in is loaded behind the check, as Activate loads it
+        // once the check passes; unless load is false.
+        public AddinFixture(Func<Inventor.Application, StandInAssembly> build, bool load = true)
         {
-            InventorButton.InventorApplication = App;
-            InventorButton.ClientId = "{4bd62358-648c-41fd-a81e-8a6e335db9c4}";
-            InventorButton.InstantiateMotionClassList();
-            InventorButton.WindowsWrapperForForm = new WindowsWrapperForForm(App.MainFrameHWND);
-            MakeButtons();
-            MakeEnvironment();
+            if (load)
+            {
+                typeof(StandardAddInServer).GetMethod("LoadINMotionAddin", BindingFlags.NonPublic | BindingFlags.Instance)
+                    .Invoke(Server, new object[] { new ApplicationAddInSite(App), true });
+            }
             Assembly = build(App);
         }
 
-        // The buttons, as LoadINMotionAddin will make them (until issue "Start").
-        private void MakeButtons()
-        {
-            CommandCategory contextMenu = App.CommandManager.CommandCategories.Cast<CommandCategory>().First(c => c.InternalName == "fwxcontextmenucategory");
-            contextMenu.Add(new SetRotationButton("Set Rotation", Name("SetRotationButton"), CommandTypesEnum.kShapeEditCmdType, InventorButton.ClientId, "Sets a rotation on the joint", "Set Rotation", ButtonDisplayEnum.kAlwaysDisplayText).ButtonDefinition);
-            contextMenu.Add(new SetTranslationButton("Set Translation", Name("SetTranslationButton"), CommandTypesEnum.kShapeEditCmdType, InventorButton.ClientId, "Sets a translation on the joint", "Set Translation", ButtonDisplayEnum.kAlwaysDisplayText).ButtonDefinition);
-            contextMenu.Add(new DeleteMotionButton("Delete Motion", Name("DeleteMotionButton"), CommandTypesEnum.kShapeEditCmdType, InventorButton.ClientId, "Deletes the motion", "Delete Motion", ButtonDisplayEnum.kAlwaysDisplayText).ButtonDefinition);
-            contextMenu.Add(new AllowZRotationButton("Allow Z Rotation", Name("AllowZRotationButton"), CommandTypesEnum.kShapeEditCmdType, InventorButton.ClientId, "Allows or locks the joint's Z rotation", "Allow Z Rotation", ButtonDisplayEnum.kAlwaysDisplayText).ButtonDefinition);
-            contextMenu.Add(new AddJointForceButton("Add Force", Name("AddJointForceButton"), CommandTypesEnum.kShapeEditCmdType, InventorButton.ClientId, "Adds a force along the joint", "Add Force", ButtonDisplayEnum.kAlwaysDisplayText).ButtonDefinition);
-            contextMenu.Add(new AddJointTorqueButton("Add Torque", Name("AddJointTorqueButton"), CommandTypesEnum.kShapeEditCmdType, InventorButton.ClientId, "Adds a torque about the joint", "Add Torque", ButtonDisplayEnum.kAlwaysDisplayText).ButtonDefinition);
-            contextMenu.Add(new AddJointLinearSpringButton("Add Linear Spring", Name("AddJointLinearSpringButton"), CommandTypesEnum.kShapeEditCmdType, InventorButton.ClientId, "Adds a linear spring to the joint", "Add Linear Spring", ButtonDisplayEnum.kAlwaysDisplayText).ButtonDefinition);
-            contextMenu.Add(new AddJointLinearDamperButton("Add Linear Damper", Name("AddJointLinearDamperButton"), CommandTypesEnum.kShapeEditCmdType, InventorButton.ClientId, "Adds a linear damper to the joint", "Add Linear Damper", ButtonDisplayEnum.kAlwaysDisplayText).ButtonDefinition);
-            contextMenu.Add(new AddJointRotarySpringButton("Add Rotary Spring", Name("AddJointRotarySpringButton"), CommandTypesEnum.kShapeEditCmdType, InventorButton.ClientId, "Adds a rotary spring to the joint", "Add Rotary Spring", ButtonDisplayEnum.kAlwaysDisplayText).ButtonDefinition);
-            contextMenu.Add(new AddJointRotaryDamperButton("Add Rotary Damper", Name("AddJointRotaryDamperButton"), CommandTypesEnum.kShapeEditCmdType, InventorButton.ClientId, "Adds a rotary damper to the joint", "Add Rotary Damper", ButtonDisplayEnum.kAlwaysDisplayText).ButtonDefinition);
-            contextMenu.Add(new DeleteDynamicPropertyButton("Delete Property", Name("DeleteDynamicPropertyButton"), CommandTypesEnum.kShapeEditCmdType, InventorButton.ClientId, "Deletes the force, torque, spring or damper", "Delete Property", ButtonDisplayEnum.kAlwaysDisplayText).ButtonDefinition);
-            contextMenu.Add(new ShowMarkerButton("Show Marker", Name("ShowMarkerButton"), CommandTypesEnum.kQueryOnlyCmdType, InventorButton.ClientId, "Shows the marker", "Show Marker", ButtonDisplayEnum.kAlwaysDisplayText).ButtonDefinition);
-            contextMenu.Add(new HideMarkerButton("Hide Marker", Name("HideMarkerButton"), CommandTypesEnum.kQueryOnlyCmdType, InventorButton.ClientId, "Hides the marker", "Hide Marker", ButtonDisplayEnum.kAlwaysDisplayText).ButtonDefinition);
-            contextMenu.Add(new TraceSettingsButton("Trace Settings", Name("TraceSettingsButton"), CommandTypesEnum.kQueryOnlyCmdType, InventorButton.ClientId, "Traces the marker during playback", "Trace Settings", ButtonDisplayEnum.kAlwaysDisplayText).ButtonDefinition);
-            new ShowGravitySettingsButton("Gravity", Name("ShowGravitySettingsButton"), CommandTypesEnum.kShapeEditCmdType, InventorButton.ClientId, "Gravity of the simulation", "Gravity", ButtonDisplayEnum.kAlwaysDisplayText);
-            new EditMarkerSizeButton("Marker Size", Name("EditMarkerSizeButton"), CommandTypesEnum.kQueryOnlyCmdType, InventorButton.ClientId, "Size and highlight of the markers", "Marker Size", ButtonDisplayEnum.kAlwaysDisplayText);
-            new MotionBrowserShowButton("IN-Motion Browser", Name("MotionBrowserShowButton"), CommandTypesEnum.kQueryOnlyCmdType, InventorButton.ClientId, "Shows the IN-Motion browser", "IN-Motion Browser", ButtonDisplayEnum.kAlwaysDisplayText);
-            new DeleteTracesButton("Delete Traces", Name("DeleteTracesButton"), CommandTypesEnum.kQueryOnlyCmdType, InventorButton.ClientId, "Deletes the markers' traces", "Delete Traces", ButtonDisplayEnum.kAlwaysDisplayText);
-            new ShowINMotionHelpButton("Help", Name("ShowINMotionHelpButton"), CommandTypesEnum.kQueryOnlyCmdType, InventorButton.ClientId, "IN-Motion help", "Help", ButtonDisplayEnum.kAlwaysDisplayText);
-            new ShowAboutINMotionButton("About IN-Motion", Name("ShowAboutINMotionButton"), CommandTypesEnum.kQueryOnlyCmdType, InventorButton.ClientId, "About IN-Motion", "About IN-Motion", ButtonDisplayEnum.kAlwaysDisplayText);
-            new ShowSimulationAndPlaybackDeckButton("Simulation and Playback", Name("ShowSimulationAndPlaybackDeckButton"), CommandTypesEnum.kShapeEditCmdType, InventorButton.ClientId, "Simulates and plays back the motion", "Simulation and Playback", ButtonDisplayEnum.kAlwaysDisplayText);
-            contextMenu.Add(new ShowPlotButton("Show Plot", Name("ShowPlotButton"), CommandTypesEnum.kQueryOnlyCmdType, InventorButton.ClientId, "Plots the marker's position", "Show Plot", ButtonDisplayEnum.kAlwaysDisplayText).ButtonDefinition);
-            contextMenu.Add(new DeletePlotButton("Delete Plot", Name("DeletePlotButton"), CommandTypesEnum.kQueryOnlyCmdType, InventorButton.ClientId, "Deletes the marker's plot", "Delete Plot", ButtonDisplayEnum.kAlwaysDisplayText).ButtonDefinition);
-            contextMenu.Add(new ShowForceTorqueGraphButton("Force/Torque Graph", Name("ShowForceTorqueGraphButton"), CommandTypesEnum.kQueryOnlyCmdType, InventorButton.ClientId, "Graphs the force and torque", "Force/Torque Graph", ButtonDisplayEnum.kAlwaysDisplayText).ButtonDefinition);
-        }
         private static string Name(string buttonClass) { return "INMotion2009:StandardAddInServer:" + buttonClass; }
 
         // The user right-clicks a node of the IN-Motion pane and chooses a command of its menu.
         public CommandBar RightClick(BrowserNode node) { return App.HostWindow.RightClick(node); }
-        public static IEnumerable<string> Commands(CommandBar menu) { return menu.Controls.Cast<CommandBarControl>().Where(c => c.ControlDefinition != null).Select(c => c.DisplayName); }
+        public static IEnumerable<string> Commands(CommandBar menu) { return menu.Controls.Cast<CommandBarControl>().Select(c => c.DisplayName); }
         // The user clicks a button of the IN-Motion command bar.
-        public void Run(string buttonClass) { App.CommandManager.ControlDefinitions[Name(buttonClass)].Execute(); }
+        public void Run(string buttonClass)
+        {
+            CommandBar bar = App.UserInterfaceManager.CommandBars["INMotion2009:StandardAddInServer:MotionAddInCommandBar"];
+            bar.Controls.Cast<CommandBarControl>().Single(c => c.ControlDefinition.InternalName == Name(buttonClass)).ControlDefinition.Execute();
+        }
         public void Choose(BrowserNode node, string command)
         {
-            CommandBarControl control = RightClick(node).Controls.Cast<CommandBarControl>().FirstOrDefault(c => c.ControlDefinition != null && c.DisplayName == command);
+            CommandBarControl control = RightClick(node).Controls.Cast<CommandBarControl>().FirstOrDefault(c => c.DisplayName == command);
             Assert.True(control != null, command + " is not on the menu of " + node.BrowserNodeDefinition.Label);
             control.ControlDefinition.Execute();
         }
@@ -77,7 +56,7 @@ namespace INMotion2009Addin.Tests
         public MotionSessionClass Session { get { return InventorButton.GetMotionSessionClass(); } }
         public BrowserNode Top { get { return Session.INMotionBrowserPane.TopNode; } }
 
-        // The user switches the assembly to IN-Motion, and back to the assembly environment.
+        // The user switches the assembly to IN-Motion with the host's environment switch, and back.
         public MotionSessionClass Enter()
         {
             App.UserInterfaceManager.ActiveEnvironment = App.UserInterfaceManager.Environments["INxMotionEnvironment"];
@@ -86,34 +65,6 @@ namespace INMotion2009Addin.Tests
         public void Leave()
         {
             App.UserInterfaceManager.ActiveEnvironment = App.UserInterfaceManager.Environments["AMxAssemblyEnvironment"];
-        }
-
-        // The IN-Motion environment and StandardAddInServer's handler of its activation and suspension,
-        // as LoadINMotionAddin will make and hook them (until issue "Start").
-        private void MakeEnvironment()
-        {
-            App.UserInterfaceManager.ParallelEnvironments.Add(App.UserInterfaceManager.Environments.Add("IN-Motion", "INxMotionEnvironment", InventorButton.ClientId));
-            App.UserInterfaceManager.UserInterfaceEvents.OnEnvironmentChange += delegate (Inventor.Environment environment, EnvironmentStateEnum state, EventTimingEnum timing, NameValueMap context, out HandlingCodeEnum handling)
-            {
-                handling = HandlingCodeEnum.kEventHandled;
-                if (environment.InternalName != "INxMotionEnvironment" || timing != EventTimingEnum.kBefore) return;
-                MotionSessionClass session = InventorButton.GetMotionSessionClass();
-                if (state == EnvironmentStateEnum.kSuspendEnvironmentState)
-                {
-                    session.RestoreAssemblyModelBrowserPane();
-                }
-                else if (session == null)
-                {
-                    InventorButton.SplashFormStart();
-                    session = new MotionSessionClass(App);
-                    InventorButton.MotionSessionClassList.Add(session);
-                    session.UpdateMotionBrowser();
-                }
-                else
-                {
-                    session.RefreshOccurrencesAndConstraintsNodes();
-                }
-            };
         }
 
         // No message box that the test did not take.
