@@ -37,11 +37,13 @@ namespace Inventor
             };
             m_tree.NodeMouseClick += (s, e) =>
             {
-                BrowserNode node = (BrowserNode)e.Node.Tag;
+                BrowserNode node = e.Node.Tag as BrowserNode;
+                if (node == null) return;
                 if (e.Button == MouseButtons.Right) ShowContextMenu(node, e.Location);
                 else Select(node);
             };
-            m_tree.NodeMouseHover += (s, e) => Hover((BrowserNode)e.Node.Tag);
+            m_tree.NodeMouseHover += (s, e) => { if (e.Node.Tag != null) Hover((BrowserNode)e.Node.Tag); };
+            m_tree.BeforeLabelEdit += (s, e) => e.CancelEdit = e.Node.Tag == null;
             m_tree.AfterLabelEdit += (s, e) => { if (e.Label != null) e.CancelEdit = !EditLabel((BrowserNode)e.Node.Tag, e.Label); };
             m_timer.Tick += delegate { if (m_shownVersion != Host.Version) Fill(); };
             m_timer.Start();
@@ -122,6 +124,13 @@ namespace Inventor
             m_tree.BeginUpdate();
             m_tree.Nodes.Clear();
             if (doc != null) m_tree.Nodes.Add(TreeNodeOf(doc.BrowserPanes.ActivePane.TopNode));
+            // The Model pane lists the assembly's occurrences and constraints.
+            if (doc is AssemblyDocument && doc.BrowserPanes.ActivePane == doc.BrowserPanes[1])
+            {
+                AssemblyComponentDefinition def = ((AssemblyDocument)doc).ComponentDefinition;
+                foreach (ComponentOccurrence occ in def.Occurrences) m_tree.Nodes[0].Nodes.Add(occ.Name + (occ.Grounded ? " (grounded)" : ""));
+                foreach (AssemblyConstraint c in def.Constraints) m_tree.Nodes[0].Nodes.Add(c.Name + (c.Suppressed ? " (suppressed)" : ""));
+            }
             m_tree.ExpandAll();
             m_tree.EndUpdate();
             m_filling = false;

@@ -173,6 +173,28 @@ namespace INMotion2009Project
             return _constraintClass;
         }
 
+        //The joint of the selected node of the IN-Motion browser: the node of its motion or property named
+        //_identifier ("Rotation", "Force", "Linear Spring", ...), or the joint's own node.
+        protected ConstraintClass GetConstraintClassOfSelectedNode(string _identifier)
+        {
+            Inventor.BrowserNodeDefinition _nodeDefinition = m_motionSessionClass.GetSelectedNodeDefinition();
+            if (_nodeDefinition.ToolTipText != _identifier)
+            {
+                return m_motionSessionClass.GetConstraintClassFromNodeDefinition(_nodeDefinition);
+            }
+            switch (_identifier)
+            {
+                case "Rotation": return m_motionSessionClass.GetConstraintClassFromRotationNodeDefinition(_nodeDefinition);
+                case "Translation": return m_motionSessionClass.GetConstraintClassFromTranslationNodeDefinition(_nodeDefinition);
+                case "Force": return m_motionSessionClass.GetConstraintClassFromForceNodeDefinition(_nodeDefinition);
+                case "Torque": return m_motionSessionClass.GetConstraintClassFromTorqueNodeDefinition(_nodeDefinition);
+                case "Linear Spring": return m_motionSessionClass.GetConstraintClassFromLinearSpringNodeDefinition(_nodeDefinition);
+                case "Linear Damper": return m_motionSessionClass.GetConstraintClassFromLinearDamperNodeDefinition(_nodeDefinition);
+                case "Rotary Spring": return m_motionSessionClass.GetConstraintClassFromRotarySpringNodeDefinition(_nodeDefinition);
+                default: return m_motionSessionClass.GetConstraintClassFromRotaryDamperNodeDefinition(_nodeDefinition);
+            }
+        }
+
         private static void SplashForm()
         {
             m_splashForm = null;

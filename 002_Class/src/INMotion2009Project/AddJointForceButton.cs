@@ -31,16 +31,7 @@ namespace INMotion2009Project
 			try
 			{
 				m_motionSessionClass = GetMotionSessionClass();
-				BrowserNodeDefinition browserNodeDefinition = m_motionSessionClass.GetSelectedNodeDefinition();
-				ConstraintClass constraintClass = null;
-				if (browserNodeDefinition.ToolTipText == "Force")
-				{
-					constraintClass = m_motionSessionClass.GetConstraintClassFromForceNodeDefinition(browserNodeDefinition);
-				}
-				else
-				{
-					constraintClass = m_motionSessionClass.GetConstraintClassFromNodeDefinition(browserNodeDefinition);
-				}
+				ConstraintClass constraintClass = GetConstraintClassOfSelectedNode("Force");
 				ShowCommandDialogModal(new DynamicPropertyCmdDlg(m_motionSessionClass, constraintClass, "Force"));
 			}
 			catch (Exception e)

@@ -31,16 +31,7 @@ namespace INMotion2009Project
 			try
 			{
 				m_motionSessionClass = GetMotionSessionClass();
-				BrowserNodeDefinition browserNodeDefinition = m_motionSessionClass.GetSelectedNodeDefinition();
-				ConstraintClass constraintClass = null;
-				if (browserNodeDefinition.ToolTipText == "Linear Damper")
-				{
-					constraintClass = m_motionSessionClass.GetConstraintClassFromLinearDamperNodeDefinition(browserNodeDefinition);
-				}
-				else
-				{
-					constraintClass = m_motionSessionClass.GetConstraintClassFromNodeDefinition(browserNodeDefinition);
-				}
+				ConstraintClass constraintClass = GetConstraintClassOfSelectedNode("Linear Damper");
 				ShowCommandDialogModal(new DynamicPropertyCmdDlg(m_motionSessionClass, constraintClass, "Linear Damper"));
 			}
 			catch (Exception e)

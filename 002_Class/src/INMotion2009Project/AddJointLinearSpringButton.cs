@@ -31,16 +31,7 @@ namespace INMotion2009Project
 			try
 			{
 				m_motionSessionClass = GetMotionSessionClass();
-				BrowserNodeDefinition browserNodeDefinition = m_motionSessionClass.GetSelectedNodeDefinition();
-				ConstraintClass constraintClass = null;
-				if (browserNodeDefinition.ToolTipText == "Linear Spring")
-				{
-					constraintClass = m_motionSessionClass.GetConstraintClassFromLinearSpringNodeDefinition(browserNodeDefinition);
-				}
-				else
-				{
-					constraintClass = m_motionSessionClass.GetConstraintClassFromNodeDefinition(browserNodeDefinition);
-				}
+				ConstraintClass constraintClass = GetConstraintClassOfSelectedNode("Linear Spring");
 				ShowCommandDialogModal(new DynamicPropertyCmdDlg(m_motionSessionClass, constraintClass, "Linear Spring"));
 			}
 			catch (Exception e)

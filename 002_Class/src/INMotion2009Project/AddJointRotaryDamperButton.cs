@@ -31,16 +31,7 @@ namespace INMotion2009Project
 			try
 			{
 				m_motionSessionClass = GetMotionSessionClass();
-				BrowserNodeDefinition browserNodeDefinition = m_motionSessionClass.GetSelectedNodeDefinition();
-				ConstraintClass constraintClass = null;
-				if (browserNodeDefinition.ToolTipText == "Rotary Damper")
-				{
-					constraintClass = m_motionSessionClass.GetConstraintClassFromRotaryDamperNodeDefinition(browserNodeDefinition);
-				}
-				else
-				{
-					constraintClass = m_motionSessionClass.GetConstraintClassFromNodeDefinition(browserNodeDefinition);
-				}
+				ConstraintClass constraintClass = GetConstraintClassOfSelectedNode("Rotary Damper");
 				ShowCommandDialogModal(new DynamicPropertyCmdDlg(m_motionSessionClass, constraintClass, "Rotary Damper"));
 			}
 			catch (Exception e)

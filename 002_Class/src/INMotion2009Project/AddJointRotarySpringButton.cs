@@ -31,16 +31,7 @@ namespace INMotion2009Project
 			try
 			{
 				m_motionSessionClass = GetMotionSessionClass();
-				BrowserNodeDefinition browserNodeDefinition = m_motionSessionClass.GetSelectedNodeDefinition();
-				ConstraintClass constraintClass = null;
-				if (browserNodeDefinition.ToolTipText == "Rotary Spring")
-				{
-					constraintClass = m_motionSessionClass.GetConstraintClassFromRotarySpringNodeDefinition(browserNodeDefinition);
-				}
-				else
-				{
-					constraintClass = m_motionSessionClass.GetConstraintClassFromNodeDefinition(browserNodeDefinition);
-				}
+				ConstraintClass constraintClass = GetConstraintClassOfSelectedNode("Rotary Spring");
 				ShowCommandDialogModal(new DynamicPropertyCmdDlg(m_motionSessionClass, constraintClass, "Rotary Spring"));
 			}
 			catch (Exception e)

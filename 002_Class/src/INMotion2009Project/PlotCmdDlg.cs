@@ -60,8 +60,8 @@ namespace INMotion2009Project
             }
 
             _graphics.DrawRectangle(Pens.Black, _area);
-            _graphics.DrawString(_max.ToString("G4"), Font, Brushes.Black, 2, _area.Top - 6);
-            _graphics.DrawString(_min.ToString("G4"), Font, Brushes.Black, 2, _area.Bottom - 6);
+            _graphics.DrawString(Math.Round(_max, 6).ToString("G4"), Font, Brushes.Black, 2, _area.Top - 6);
+            _graphics.DrawString(Math.Round(_min, 6).ToString("G4"), Font, Brushes.Black, 2, _area.Bottom - 6);
             _graphics.DrawString(_minTime.ToString("G4"), Font, Brushes.Black, _area.Left - 6, _area.Bottom + 4);
             _graphics.DrawString(_maxTime.ToString("G4") + " s", Font, Brushes.Black, _area.Right - 30, _area.Bottom + 4);
 
