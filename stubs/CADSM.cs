@@ -7,14 +7,8 @@ namespace INMotion2009
 {
     public class INMotion2009Class
     {
-        public List<CSMAssembly> Assemblies = new List<CSMAssembly>();
         public bool Quitted { get; private set; }
-        public CSMAssembly AddAssembly()
-        {
-            CSMAssembly a = new CSMAssembly();
-            Assemblies.Add(a);
-            return a;
-        }
+        public CSMAssembly AddAssembly() { return new CSMAssembly(); }
         public void Quit() { Quitted = true; }
     }
 

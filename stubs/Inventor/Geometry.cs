@@ -8,9 +8,7 @@ namespace Inventor
     public class TransientGeometry
     {
         public Point CreatePoint(double XCoord = 0, double YCoord = 0, double ZCoord = 0) { return new Point(XCoord, YCoord, ZCoord); }
-        public Point2d CreatePoint2d(double XCoord = 0, double YCoord = 0) { return new Point2d { X = XCoord, Y = YCoord }; }
         public Vector CreateVector(double XCoord = 0, double YCoord = 0, double ZCoord = 0) { return new Vector(XCoord, YCoord, ZCoord); }
-        public UnitVector CreateUnitVector(double XCoord = 0, double YCoord = 0, double ZCoord = 1) { return new Vector(XCoord, YCoord, ZCoord).AsUnitVector(); }
         public Matrix CreateMatrix() { return new Matrix(); }
         public Plane CreatePlane(Point RootPoint, Vector Normal) { return new Plane(RootPoint, Normal.AsUnitVector()); }
         public Cylinder CreateCylinder(Point BasePoint, Vector AxisVector, double Radius) { return new Cylinder(BasePoint, AxisVector.AsUnitVector(), Radius); }
@@ -62,7 +60,6 @@ namespace Inventor
         }
         public void ScaleBy(double Scale) { X *= Scale; Y *= Scale; Z *= Scale; }
         public void AddVector(Vector Vector) { X += Vector.X; Y += Vector.Y; Z += Vector.Z; }
-        public void SubtractVector(Vector Vector) { X -= Vector.X; Y -= Vector.Y; Z -= Vector.Z; }
         public double DotProduct(Vector Vector) { return X * Vector.X + Y * Vector.Y + Z * Vector.Z; }
         public Vector CrossProduct(Vector Vector)
         {

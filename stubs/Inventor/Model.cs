@@ -306,7 +306,7 @@ namespace Inventor
         }
         public InsertConstraint AddInsertConstraint(object EntityOne, object EntityTwo, bool AxesOpposed, double Distance)
         {
-            return (InsertConstraint)Add(new InsertConstraint(Length(Distance), AxesOpposed), "Insert", EntityOne, EntityTwo);
+            return (InsertConstraint)Add(new InsertConstraint(), "Insert", EntityOne, EntityTwo);
         }
 
         private AssemblyConstraint Add(AssemblyConstraint c, string kind, object one, object two)
@@ -379,9 +379,6 @@ namespace Inventor
 
     public class InsertConstraint : AssemblyConstraint
     {
-        internal InsertConstraint(Parameter distance, bool axesOpposed) { Distance = distance; AxesOpposed = axesOpposed; }
-        public Parameter Distance { get; private set; }
-        public bool AxesOpposed { get; private set; }
         public override ObjectTypeEnum Type { get { return ObjectTypeEnum.kInsertConstraintObject; } }
     }
 
@@ -444,7 +441,7 @@ namespace Inventor
         public Attribute Add(string AttributeName, ValueTypeEnum ValueType, object Value)
         {
             if (get_NameIsUsed(AttributeName)) throw new ArgumentException("The attribute " + AttributeName + " exists.");
-            Attribute a = new Attribute(this, AttributeName, ValueType, Value);
+            Attribute a = new Attribute(this, AttributeName, Value);
             Items.Add(a);
             return a;
         }
@@ -455,9 +452,8 @@ namespace Inventor
     public class Attribute
     {
         private AttributeSet m_parent;
-        internal Attribute(AttributeSet parent, string name, ValueTypeEnum type, object value) { m_parent = parent; Name = name; ValueType = type; Value = value; }
+        internal Attribute(AttributeSet parent, string name, object value) { m_parent = parent; Name = name; Value = value; }
         public string Name { get; private set; }
-        public ValueTypeEnum ValueType { get; private set; }
         // Keeps the type it was given.
         public object Value { get; set; }
         public void Delete() { m_parent.Remove(this); }
@@ -524,15 +520,12 @@ namespace Inventor
     public class NameValueMap
     {
         private Dictionary<string, object> m_values = new Dictionary<string, object>();
-        public int Count { get { return m_values.Count; } }
-        public void Add(string Name, object Value) { m_values[Name] = Value; }
         public object get_Value(string Name)
         {
             object v;
             if (!m_values.TryGetValue(Name, out v)) throw new ArgumentException("No value named " + Name + ".");
             return v;
         }
-        public void set_Value(string Name, object Value) { m_values[Name] = Value; }
     }
 
     public class TransientObjects
@@ -543,7 +536,6 @@ namespace Inventor
             if (Collection is IEnumerable) foreach (object o in (IEnumerable)Collection) c.Add(o);
             return c;
         }
-        public NameValueMap CreateNameValueMap() { return new NameValueMap(); }
     }
 
     #region Client graphics (kept, not rendered)

@@ -393,7 +393,7 @@ namespace Inventor
             ButtonDisplayEnum ButtonDisplay = ButtonDisplayEnum.kDisplayTextInLearningMode)
         {
             if (Items.Exists(x => x.InternalName == InternalName)) throw new ArgumentException("The control definition " + InternalName + " exists.");
-            ButtonDefinition d = new ButtonDefinition(DisplayName, InternalName, DescriptionText, ToolTipText, StandardIcon);
+            ButtonDefinition d = new ButtonDefinition(DisplayName, InternalName);
             Items.Add(d);
             return d;
         }
@@ -401,15 +401,9 @@ namespace Inventor
 
     public class ButtonDefinition
     {
-        internal ButtonDefinition(string displayName, string internalName, string description, string tooltip, object icon)
-        {
-            DisplayName = displayName; InternalName = internalName; DescriptionText = description; ToolTipText = tooltip; StandardIcon = icon; Enabled = true;
-        }
+        internal ButtonDefinition(string displayName, string internalName) { DisplayName = displayName; InternalName = internalName; Enabled = true; }
         public string DisplayName { get; private set; }
         public string InternalName { get; private set; }
-        public string DescriptionText { get; private set; }
-        public string ToolTipText { get; private set; }
-        public object StandardIcon { get; private set; }
         public bool Enabled { get; set; }
         public event ButtonDefinitionSink_OnExecuteEventHandler OnExecute;
         // The user clicks the button.
