@@ -173,16 +173,12 @@ namespace INMotion2009Project
             return _constraintClass;
         }
 
-        //The joint of the selected node of the IN-Motion browser: the node of its motion or property named
-        //_identifier ("Rotation", "Force", "Linear Spring", ...), or the joint's own node.
-        protected ConstraintClass GetConstraintClassOfSelectedNode(string _identifier)
+        //The joint of the selected node of the IN-Motion browser: of the node of one of its motions or
+        //properties ("Rotation", "Force", "Linear Spring", ...), or of its own node.
+        protected ConstraintClass GetConstraintClassOfSelectedNode()
         {
             Inventor.BrowserNodeDefinition _nodeDefinition = m_motionSessionClass.GetSelectedNodeDefinition();
-            if (_nodeDefinition.ToolTipText != _identifier)
-            {
-                return m_motionSessionClass.GetConstraintClassFromNodeDefinition(_nodeDefinition);
-            }
-            switch (_identifier)
+            switch (_nodeDefinition.ToolTipText)
             {
                 case "Rotation": return m_motionSessionClass.GetConstraintClassFromRotationNodeDefinition(_nodeDefinition);
                 case "Translation": return m_motionSessionClass.GetConstraintClassFromTranslationNodeDefinition(_nodeDefinition);
@@ -191,7 +187,8 @@ namespace INMotion2009Project
                 case "Linear Spring": return m_motionSessionClass.GetConstraintClassFromLinearSpringNodeDefinition(_nodeDefinition);
                 case "Linear Damper": return m_motionSessionClass.GetConstraintClassFromLinearDamperNodeDefinition(_nodeDefinition);
                 case "Rotary Spring": return m_motionSessionClass.GetConstraintClassFromRotarySpringNodeDefinition(_nodeDefinition);
-                default: return m_motionSessionClass.GetConstraintClassFromRotaryDamperNodeDefinition(_nodeDefinition);
+                case "Rotary Damper": return m_motionSessionClass.GetConstraintClassFromRotaryDamperNodeDefinition(_nodeDefinition);
+                default: return m_motionSessionClass.GetConstraintClassFromNodeDefinition(_nodeDefinition);
             }
         }
 

@@ -31,7 +31,7 @@ namespace INMotion2009Project
 			try
 			{
 				m_motionSessionClass = GetMotionSessionClass();
-				ConstraintClass constraintClass = GetConstraintClassOfSelectedNode("Linear Spring");
+				ConstraintClass constraintClass = GetConstraintClassOfSelectedNode();
 				ShowCommandDialogModal(new DynamicPropertyCmdDlg(m_motionSessionClass, constraintClass, "Linear Spring"));
 			}
 			catch (Exception e)

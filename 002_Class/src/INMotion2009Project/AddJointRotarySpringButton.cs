@@ -31,7 +31,7 @@ namespace INMotion2009Project
 			try
 			{
 				m_motionSessionClass = GetMotionSessionClass();
-				ConstraintClass constraintClass = GetConstraintClassOfSelectedNode("Rotary Spring");
+				ConstraintClass constraintClass = GetConstraintClassOfSelectedNode();
 				ShowCommandDialogModal(new DynamicPropertyCmdDlg(m_motionSessionClass, constraintClass, "Rotary Spring"));
 			}
 			catch (Exception e)

@@ -31,7 +31,7 @@ namespace INMotion2009Project
 			try
 			{
 				m_motionSessionClass = GetMotionSessionClass();
-				ConstraintClass constraintClass = GetConstraintClassOfSelectedNode("Rotation");
+				ConstraintClass constraintClass = GetConstraintClassOfSelectedNode();
 				ShowCommandDialogModal(new MotionCmdDlg(m_motionSessionClass, constraintClass, true));
 			}
 			catch (Exception e)

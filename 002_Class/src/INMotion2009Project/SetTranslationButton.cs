@@ -31,7 +31,7 @@ namespace INMotion2009Project
 			try
 			{
 				m_motionSessionClass = GetMotionSessionClass();
-				ConstraintClass constraintClass = GetConstraintClassOfSelectedNode("Translation");
+				ConstraintClass constraintClass = GetConstraintClassOfSelectedNode();
 				ShowCommandDialogModal(new MotionCmdDlg(m_motionSessionClass, constraintClass, false));
 			}
 			catch (Exception e)

@@ -31,37 +31,19 @@ namespace INMotion2009Project
 			try
 			{
 				m_motionSessionClass = GetMotionSessionClass();
-				BrowserNodeDefinition browserNodeDefinition = m_motionSessionClass.GetSelectedNodeDefinition();
+				ConstraintClass constraintClass = GetConstraintClassOfSelectedNode();
 				GraphPlotDetailsClass graphPlotDetailsClass = null;
-				switch (browserNodeDefinition.ToolTipText)
+				switch (m_motionSessionClass.GetSelectedNodeDefinition().ToolTipText)
 				{
-					case "Rotation":
-						graphPlotDetailsClass = m_motionSessionClass.GetConstraintClassFromRotationNodeDefinition(browserNodeDefinition).RotationClass.GetGraphPlotDetailsClass();
-						break;
-					case "Translation":
-						graphPlotDetailsClass = m_motionSessionClass.GetConstraintClassFromTranslationNodeDefinition(browserNodeDefinition).TranslationClass.GetGraphPlotDetailsClass();
-						break;
-					case "Force":
-						graphPlotDetailsClass = m_motionSessionClass.GetConstraintClassFromForceNodeDefinition(browserNodeDefinition).ForcePropertyClass.GetGraphPlotDetailsClass();
-						break;
-					case "Torque":
-						graphPlotDetailsClass = m_motionSessionClass.GetConstraintClassFromTorqueNodeDefinition(browserNodeDefinition).TorquePropertyClass.GetGraphPlotDetailsClass();
-						break;
-					case "Linear Spring":
-						graphPlotDetailsClass = m_motionSessionClass.GetConstraintClassFromLinearSpringNodeDefinition(browserNodeDefinition).LinearSpringPropertyClass.GetGraphPlotDetailsClass();
-						break;
-					case "Linear Damper":
-						graphPlotDetailsClass = m_motionSessionClass.GetConstraintClassFromLinearDamperNodeDefinition(browserNodeDefinition).LinearDamperPropertyClass.GetGraphPlotDetailsClass();
-						break;
-					case "Rotary Spring":
-						graphPlotDetailsClass = m_motionSessionClass.GetConstraintClassFromRotarySpringNodeDefinition(browserNodeDefinition).RotarySpringPropertyClass.GetGraphPlotDetailsClass();
-						break;
-					case "Rotary Damper":
-						graphPlotDetailsClass = m_motionSessionClass.GetConstraintClassFromRotaryDamperNodeDefinition(browserNodeDefinition).RotaryDamperPropertyClass.GetGraphPlotDetailsClass();
-						break;
-					default:
-						graphPlotDetailsClass = m_motionSessionClass.GetConstraintClassFromNodeDefinition(browserNodeDefinition).GetGraphPlotDetailsClass();
-						break;
+					case "Rotation": graphPlotDetailsClass = constraintClass.RotationClass.GetGraphPlotDetailsClass(); break;
+					case "Translation": graphPlotDetailsClass = constraintClass.TranslationClass.GetGraphPlotDetailsClass(); break;
+					case "Force": graphPlotDetailsClass = constraintClass.ForcePropertyClass.GetGraphPlotDetailsClass(); break;
+					case "Torque": graphPlotDetailsClass = constraintClass.TorquePropertyClass.GetGraphPlotDetailsClass(); break;
+					case "Linear Spring": graphPlotDetailsClass = constraintClass.LinearSpringPropertyClass.GetGraphPlotDetailsClass(); break;
+					case "Linear Damper": graphPlotDetailsClass = constraintClass.LinearDamperPropertyClass.GetGraphPlotDetailsClass(); break;
+					case "Rotary Spring": graphPlotDetailsClass = constraintClass.RotarySpringPropertyClass.GetGraphPlotDetailsClass(); break;
+					case "Rotary Damper": graphPlotDetailsClass = constraintClass.RotaryDamperPropertyClass.GetGraphPlotDetailsClass(); break;
+					default: graphPlotDetailsClass = constraintClass.GetGraphPlotDetailsClass(); break;
 				}
 				if (m_motionSessionClass.SimulationFrameClassList.Count == 0)
 				{
