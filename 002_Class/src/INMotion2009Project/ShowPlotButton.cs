@@ -46,12 +46,7 @@ namespace INMotion2009Project
 				double[][] positions = { new double[frames.Count], new double[frames.Count], new double[frames.Count] };
 				for (int i = 0; i < frames.Count; i++)
 				{
-					Matrix position = m_motionSessionClass.OTG.CreateMatrix();
-					position.PostMultiplyBy(markerClass.TransformationMatrixf);
-					if (!markerClass.IsOccurrenceNil)
-					{
-						position.TransformBy(frames[i].OccurrenceTransformationList[occurrenceIndex]);
-					}
+					Matrix position = markerClass.GetAssemblyTransformation(markerClass.IsOccurrenceNil ? null : frames[i].OccurrenceTransformationList[occurrenceIndex]);
 					times[i] = frames[i].Time;
 					positions[0][i] = position.Translation.X * 10.0;
 					positions[1][i] = position.Translation.Y * 10.0;

@@ -15,6 +15,7 @@ namespace INMotion2009Project
         private bool m_isShowMarker;
         private GraphicsNode m_graphicsNode;
         private LineStripGraphics[] m_axisLines;
+        private GraphicsColorSet[] m_axisColorSets;
         private GraphicsCoordinateSet[] m_axisCoordinateSets;
         private CSMMarker m_CADSMMarker;
         private TraceObjectClass m_traceObjectClass;
@@ -43,11 +44,17 @@ namespace INMotion2009Project
         //The marker's frame in the assembly, as its occurrence is placed now.
         public Matrix GetAssemblyTransformation()
         {
+            return GetAssemblyTransformation(m_isOccurrenceNil ? null : m_occurrence.Transformation);
+        }
+
+        //The marker's frame in the assembly, its occurrence placed by _occurrenceTransformation (none for a marker without occurrence).
+        public Matrix GetAssemblyTransformation(Matrix _occurrenceTransformation)
+        {
             Matrix _transformation = m_inventorApplication.TransientGeometry.CreateMatrix();
             _transformation.PostMultiplyBy(m_transformationMatrixf);
-            if (!m_isOccurrenceNil)
+            if (_occurrenceTransformation != null)
             {
-                _transformation.TransformBy(m_occurrence.Transformation);
+                _transformation.TransformBy(_occurrenceTransformation);
             }
             return _transformation;
         }
@@ -61,12 +68,13 @@ namespace INMotion2009Project
             byte[,] _colors = { { 255, 0, 0 }, { 0, 255, 0 }, { 0, 0, 255 } };
             m_graphicsNode = _clientGraphics.AddNode(m_index + 1);
             m_axisLines = new LineStripGraphics[3];
+            m_axisColorSets = new GraphicsColorSet[3];
             for (int i = 0; i < 3; i++)
             {
-                GraphicsColorSet _colorSet = _graphicsDataSets.CreateColorSet(GetNewDataSetId(_graphicsDataSets));
-                _colorSet.Add(1, _colors[i, 0], _colors[i, 1], _colors[i, 2]);
+                m_axisColorSets[i] = _graphicsDataSets.CreateColorSet(GetNewDataSetId(_graphicsDataSets));
+                m_axisColorSets[i].Add(1, _colors[i, 0], _colors[i, 1], _colors[i, 2]);
                 m_axisLines[i] = m_graphicsNode.AddLineStripGraphics();
-                m_axisLines[i].ColorSet = _colorSet;
+                m_axisLines[i].ColorSet = m_axisColorSets[i];
                 m_axisLines[i].BurnThrough = true;
             }
             m_isShowMarker = true;
@@ -105,6 +113,10 @@ namespace INMotion2009Project
             {
                 m_graphicsNode.Delete();
                 m_graphicsNode = null;
+                foreach (GraphicsColorSet _colorSet in m_axisColorSets)
+                {
+                    _colorSet.Delete();
+                }
             }
             m_isShowMarker = false;
         }
