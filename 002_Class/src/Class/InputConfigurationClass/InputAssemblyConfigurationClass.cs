@@ -5,12 +5,11 @@ namespace INMotion2009Project
     //The assembly's input pose: one configuration per occurrence, to go back to.
     public class InputAssemblyConfigurationClass
     {
-        private int m_index;
         private List<InputOccurrenceConfigurationClass> m_occurrenceConfigurationClassList = new List<InputOccurrenceConfigurationClass>();
 
+        //_index: its number in the session's list, which keeps the order
         public InputAssemblyConfigurationClass(int _index)
         {
-            m_index = _index;
         }
 
         public List<InputOccurrenceConfigurationClass> OccurrenceConfigurationClassList
