@@ -16,6 +16,13 @@ namespace Inventor
         public int Count { get { return Items.Count; } }
         public T this[int Index] { get { return Items[Index - 1]; } }
         public IEnumerator GetEnumerator() { return new List<T>(Items).GetEnumerator(); }
+        // The item that matches; throws, with message, when there is none.
+        internal T Find(Predicate<T> match, string message)
+        {
+            int i = Items.FindIndex(match);
+            if (i < 0) throw new ArgumentException(message);
+            return Items[i];
+        }
     }
 
     internal interface IAttributable
@@ -408,9 +415,7 @@ namespace Inventor
         public AttributeSet this[string Name] { get { return get_Item(Name); } }
         public AttributeSet get_Item(string Name)
         {
-            AttributeSet set = Items.Find(s => s.Name == Name);
-            if (set == null) throw new ArgumentException("No attribute set named " + Name + ".");
-            return set;
+            return Find(s => s.Name == Name, "No attribute set named " + Name + ".");
         }
         public AttributeSet Add(string Name, bool CopyWithOwner = false)
         {
@@ -433,9 +438,7 @@ namespace Inventor
         {
             get
             {
-                Attribute a = Items.Find(x => x.Name == AttributeName);
-                if (a == null) throw new ArgumentException("No attribute named " + AttributeName + ".");
-                return a;
+                return Find(x => x.Name == AttributeName, "No attribute named " + AttributeName + ".");
             }
         }
         public Attribute Add(string AttributeName, ValueTypeEnum ValueType, object Value)
@@ -546,9 +549,7 @@ namespace Inventor
         {
             get
             {
-                GraphicsDataSets s = Items.Find(x => x.ClientId == ClientId);
-                if (s == null) throw new ArgumentException("No graphics data sets " + ClientId + ".");
-                return s;
+                return Find(x => x.ClientId == ClientId, "No graphics data sets " + ClientId + ".");
             }
         }
         public GraphicsDataSets Add(string ClientId)
@@ -603,9 +604,7 @@ namespace Inventor
         {
             get
             {
-                ClientGraphics g = Items.Find(x => x.ClientId == ClientId);
-                if (g == null) throw new ArgumentException("No client graphics " + ClientId + ".");
-                return g;
+                return Find(x => x.ClientId == ClientId, "No client graphics " + ClientId + ".");
             }
         }
         public ClientGraphics Add(string ClientId)

@@ -275,9 +275,7 @@ namespace Inventor
         {
             get
             {
-                Environment e = Items.Find(x => x.InternalName == InternalName);
-                if (e == null) throw new ArgumentException("No environment " + InternalName + ".");
-                return e;
+                return Find(x => x.InternalName == InternalName, "No environment " + InternalName + ".");
             }
         }
         public Environment Add(string DisplayName, string InternalName, object ClientId = null, object StandardIcon = null, object LargeIcon = null)
@@ -301,9 +299,7 @@ namespace Inventor
         {
             get
             {
-                CommandBar b = Items.Find(x => x.InternalName == InternalName);
-                if (b == null) throw new ArgumentException("No command bar " + InternalName + ".");
-                return b;
+                return Find(x => x.InternalName == InternalName, "No command bar " + InternalName + ".");
             }
         }
         public CommandBar Add(string DisplayName, string InternalName, CommandBarTypeEnum BarType = CommandBarTypeEnum.kRegularCommandBar, object ClientId = null)
@@ -383,9 +379,7 @@ namespace Inventor
         {
             get
             {
-                ButtonDefinition d = Items.Find(x => x.InternalName == InternalName);
-                if (d == null) throw new ArgumentException("No control definition " + InternalName + ".");
-                return d;
+                return Find(x => x.InternalName == InternalName, "No control definition " + InternalName + ".");
             }
         }
         public ButtonDefinition AddButtonDefinition(string DisplayName, string InternalName, CommandTypesEnum Classification, object ClientId = null,
@@ -438,9 +432,7 @@ namespace Inventor
         {
             get
             {
-                BrowserPane p = Items.Find(x => x.Name == Name || x.InternalName == Name);
-                if (p == null) throw new ArgumentException("No browser pane " + Name + ".");
-                return p;
+                return Find(x => x.Name == Name || x.InternalName == Name, "No browser pane " + Name + ".");
             }
         }
         public ClientBrowserNodeDefinition CreateBrowserNodeDefinition(string Label, int Id, ClientNodeResource Icon, string ToolTipText = "",
@@ -507,9 +499,7 @@ namespace Inventor
         // The child node whose client definition has this Id.
         public BrowserNode get_ItemById(int Id)
         {
-            BrowserNode n = Items.Find(x => x.BrowserNodeDefinition is ClientBrowserNodeDefinition && ((ClientBrowserNodeDefinition)x.BrowserNodeDefinition).Id == Id);
-            if (n == null) throw new ArgumentException("No browser node with id " + Id + ".");
-            return n;
+            return Find(x => x.BrowserNodeDefinition is ClientBrowserNodeDefinition && ((ClientBrowserNodeDefinition)x.BrowserNodeDefinition).Id == Id, "No browser node with id " + Id + ".");
         }
     }
 
@@ -549,9 +539,7 @@ namespace Inventor
         }
         public ClientNodeResource get_ItemById(string ClientId, int ResourceId)
         {
-            ClientNodeResource r = Items.Find(x => x.ClientId == ClientId && x.Id == ResourceId);
-            if (r == null) throw new ArgumentException("No client node resource " + ResourceId + ".");
-            return r;
+            return Find(x => x.ClientId == ClientId && x.Id == ResourceId, "No client node resource " + ResourceId + ".");
         }
     }
 
