@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 using Inventor;
 using INMotion2009Project;
@@ -51,6 +52,32 @@ namespace INMotion2009Addin.Tests
                 double[] expected = { 0, -1, 2, 0, 0, 1 };
                 double[] actual = { m.get_Cell(1, 4), m.get_Cell(2, 4), m.get_Cell(3, 4), m.get_Cell(1, 3), m.get_Cell(2, 3), m.get_Cell(3, 3) };
                 for (int i = 0; i < expected.Length; i++) Assert.Equal(expected[i], actual[i], 9);
+            }
+        }
+
+        [Fact]
+        public void WorkFeaturesGetMarkersOfUnitAxesAndTheAssemblysWorkPointAGroundMarkerWithItsMenu()
+        {
+            using (AddinFixture f = new AddinFixture(StandInAssembly.Crank))
+            {
+                StandInAssembly a = f.Assembly;
+                ComponentOccurrence ball = a.Place("Ball.ipt", a.Pose(0, 5, 0, 0));
+                ComponentOccurrence plate = a.Place("Plate.ipt", a.Pose(0, 0, 5, 0));
+                a.Constraints.AddMateConstraint(ball.AddWorkPoint(a.P(5, 0, 0)), a.Doc.ComponentDefinition.AddWorkPoint(a.P(5, 0, 0)), 0);
+                a.Constraints.AddMateConstraint(a.PlaneFace(a.Doc.ComponentDefinition.Occurrences[1], a.P(0, 5, 0), a.V(1, 2, 2)),
+                    plate.AddWorkPlane(a.TG.CreatePlane(a.P(0, 5, 0), a.V(-1, -2, -2))), 0);
+                MotionSessionClass s = f.Enter();
+
+                // The assembly's work point at (5, 0, 0) cm: a marker on ground, at the point.
+                Matrix point = s.ConstraintClassList[1].Entity2MarkerClass.TransformationMatrixf;
+                Assert.Equal(new[] { 5.0, 0, 0 }, new[] { point.get_Cell(1, 4), point.get_Cell(2, 4), point.get_Cell(3, 4) });
+                CommandBar menu = f.RightClick(Node(f.Top, "Grounded", "Markers", "Mate:1"));
+                Assert.Equal(new[] { "Show Marker", "Show Plot", "Delete Plot" }, Commands(menu));
+
+                // The work plane's normal is along no axis; its marker's axes stay of unit length.
+                Matrix plane = s.ConstraintClassList[2].Entity2MarkerClass.TransformationMatrixf;
+                for (int column = 1; column <= 3; column++)
+                    Assert.Equal(1, Math.Sqrt(Enumerable.Range(1, 3).Sum(row => Math.Pow(plane.get_Cell(row, column), 2))), 9);
             }
         }
 

@@ -25,6 +25,8 @@ namespace INMotion2009Addin.Tests
                 Assert.Contains("not been activated", Assert.Single(f.Dialogs.Take()));
                 Assert.Equal(0, f.App.CommandManager.ControlDefinitions.Count);
                 Assert.DoesNotContain(f.App.UserInterfaceManager.Environments.Cast<Inventor.Environment>(), e => e.InternalName == "INxMotionEnvironment");
+                // Inventor unloads the add-in that did not load: nothing to release, no error.
+                f.Server.Deactivate();
             }
         }
 

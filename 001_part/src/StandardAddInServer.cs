@@ -127,6 +127,8 @@ namespace INMotion2009Addin
         /// <remarks></remarks>
         public void Deactivate()
         {
+            // Nothing was loaded when the licence check failed
+            if (m_userInterfaceManager == null) return;
 
             // Check whether the current active environment is Motion environment
             if (m_userInterfaceManager.ActiveEnvironment.InternalName == "INxMotionEnvironment")
@@ -291,6 +293,8 @@ namespace INMotion2009Addin
                         catch (Exception e)
                         {
                             MessageBox.Show(e.ToString());
+                            InventorButton.SplashFormClose();
+                            return;
                         }
 
                         InventorButton.MotionSessionClassList.Add(motion_sessionClass);

@@ -438,12 +438,12 @@ namespace INMotion2009Project
             if (_entityIdentifier == 1)
             {
                 iWorkPointEntity = (WorkPoint)m_constraint.EntityOne;
-                entityTransformationF = GetWorkPointMarkerTransformationF(iWorkPointEntity.Point, m_occurrenceClass1.Occurrence);
+                entityTransformationF = GetWorkPointMarkerTransformationF(iWorkPointEntity.Point, m_occurrenceClass1 == null ? null : m_occurrenceClass1.Occurrence);
             }
             else
             {
                 iWorkPointEntity = (WorkPoint)m_constraint.EntityTwo;
-                entityTransformationF = GetWorkPointMarkerTransformationF(iWorkPointEntity.Point, m_occurrenceClass2.Occurrence);
+                entityTransformationF = GetWorkPointMarkerTransformationF(iWorkPointEntity.Point, m_occurrenceClass2 == null ? null : m_occurrenceClass2.Occurrence);
             }
             return entityTransformationF;
         }
@@ -683,6 +683,7 @@ namespace INMotion2009Project
             if (occurrence == null)
             {
                 constraintMarkerTransformationf = m_OTG.CreateMatrix();
+                constraintMarkerTransformationf.SetTranslation(vectorZ, false);
             }
             else
             {
@@ -1369,6 +1370,7 @@ namespace INMotion2009Project
             Vector vectorYopt = GetOrthogonalVector(centerVectorX, centerVectorY, centerVectorZ);
 
             Vector vectorY = vectorZ.CrossProduct(vectorYopt);
+            vectorY.Normalize();
             Vector vectorX = vectorY.CrossProduct(vectorZ);
 
             Matrix constraintMarkerTransformationf = m_OTG.CreateMatrix();

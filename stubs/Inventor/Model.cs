@@ -136,6 +136,8 @@ namespace Inventor
         public ComponentOccurrences Occurrences { get; private set; }
         public AssemblyConstraints Constraints { get; private set; }
         public ClientGraphicsCollection ClientGraphicsCollection { get; private set; }
+        // Stand-in only, to build an assembly: a work point of the assembly itself, in no occurrence.
+        public WorkPoint AddWorkPoint(Point Point) { return new WorkPoint(null, Point); }
     }
 
     public class ComponentOccurrences : StandInList<ComponentOccurrence>
@@ -215,7 +217,7 @@ namespace Inventor
         private object m_local;
         internal OccurrenceEntity(ComponentOccurrence occurrence, object local) { ContainingOccurrence = occurrence; m_local = local; }
         public ComponentOccurrence ContainingOccurrence { get; private set; }
-        internal object AssemblyGeometry { get { return ContainingOccurrence.InAssembly(m_local); } }
+        internal object AssemblyGeometry { get { return ContainingOccurrence == null ? m_local : ContainingOccurrence.InAssembly(m_local); } }
     }
 
     public class Face : OccurrenceEntity

@@ -1490,7 +1490,7 @@ namespace INMotion2009Project
         private void ProcessMateWorkpointWorkpoint(WorkPoint workpoint_entity1, WorkPoint workpoint_entity2, out string current_jointType, out string current_jointIdentifier1, out string current_jointIdentifier2)
         {
             current_jointType = "Spherical";
-            current_jointIdentifier1 = "Workaxis";
+            current_jointIdentifier1 = "Workpoint";
             current_jointIdentifier2 = "Workpoint";
         }
 
@@ -2069,7 +2069,7 @@ namespace INMotion2009Project
                                 CommandBar.Controls.AddButton(this.m_showMarkerButton);
                             }
 
-                            if (!current_markerClass.Occurrence.Grounded)
+                            if (!current_markerClass.IsOccurrenceNil && !current_markerClass.Occurrence.Grounded)
                             {
                                 CommandBar.Controls.AddButton(this.m_traceSettingsButton); }
                             CommandBar.Controls.AddButton(this.m_showPlotButton);
