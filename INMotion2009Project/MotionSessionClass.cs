@@ -1051,97 +1051,97 @@ namespace INMotion2009Project
             current_jointIdentifier1 = "X";
             current_jointIdentifier2 = "X";
 
-            if ((int)face_entity1.SurfaceType == 5890 && (int)face_entity2.SurfaceType == 5890)
+            if (face_entity1.SurfaceType == SurfaceTypeEnum.kPlaneSurface && face_entity2.SurfaceType == SurfaceTypeEnum.kPlaneSurface)
             {
                 current_jointType = "Planar";
                 current_jointIdentifier1 = "Plane";
                 current_jointIdentifier2 = "Plane";
             }
-            else if ((int)face_entity1.SurfaceType == 5890 && (int)face_entity2.SurfaceType == 5891)
+            else if (face_entity1.SurfaceType == SurfaceTypeEnum.kPlaneSurface && face_entity2.SurfaceType == SurfaceTypeEnum.kCylinderSurface)
             {
                 current_jointType = "LineInPlane";
                 current_jointIdentifier1 = "Plane";
                 current_jointIdentifier2 = "Cyl";
             }
-            else if ((int)face_entity1.SurfaceType == 5890 && (int)face_entity2.SurfaceType == 5896)
+            else if (face_entity1.SurfaceType == SurfaceTypeEnum.kPlaneSurface && face_entity2.SurfaceType == SurfaceTypeEnum.kSphereSurface)
             {
                 current_jointType = "PointInPlane";
                 current_jointIdentifier1 = "Plane";
                 current_jointIdentifier2 = "Sph";
             }
-            else if ((int)face_entity1.SurfaceType == 5890 && (int)face_entity2.SurfaceType == 5893)
+            else if (face_entity1.SurfaceType == SurfaceTypeEnum.kPlaneSurface && face_entity2.SurfaceType == SurfaceTypeEnum.kConeSurface)
             {
                 current_jointType = "LineInPlane";
                 current_jointIdentifier1 = "Plane";
                 current_jointIdentifier2 = "Cone";
             }
-            else if ((int)face_entity1.SurfaceType == 5891 && (int)face_entity2.SurfaceType == 5890)
+            else if (face_entity1.SurfaceType == SurfaceTypeEnum.kCylinderSurface && face_entity2.SurfaceType == SurfaceTypeEnum.kPlaneSurface)
             {
                 current_jointType = "LineInPlane";
                 current_jointIdentifier1 = "Cyl";
                 current_jointIdentifier2 = "Plane";
             }
-            else if ((int)face_entity1.SurfaceType == 5891 && (int)face_entity2.SurfaceType == 5891)
+            else if (face_entity1.SurfaceType == SurfaceTypeEnum.kCylinderSurface && face_entity2.SurfaceType == SurfaceTypeEnum.kCylinderSurface)
             {
                 current_jointType = "Cylindrical";
                 current_jointIdentifier1 = "Cyl";
                 current_jointIdentifier2 = "Cyl";
             }
-            else if ((int)face_entity1.SurfaceType == 5891 && (int)face_entity2.SurfaceType == 5896)
+            else if (face_entity1.SurfaceType == SurfaceTypeEnum.kCylinderSurface && face_entity2.SurfaceType == SurfaceTypeEnum.kSphereSurface)
             {
                 current_jointType = "PointInLine";
                 current_jointIdentifier1 = "Cyl";
                 current_jointIdentifier2 = "Sph";
             }
-            else if ((int)face_entity1.SurfaceType == 5891 && (int)face_entity2.SurfaceType == 5893)
+            else if (face_entity1.SurfaceType == SurfaceTypeEnum.kCylinderSurface && face_entity2.SurfaceType == SurfaceTypeEnum.kConeSurface)
             {
                 current_jointType = "Cylindrical";
                 current_jointIdentifier1 = "Cyl";
                 current_jointIdentifier2 = "Cone";
             }
-            else if ((int)face_entity1.SurfaceType == 5896 && (int)face_entity2.SurfaceType == 5890)
+            else if (face_entity1.SurfaceType == SurfaceTypeEnum.kSphereSurface && face_entity2.SurfaceType == SurfaceTypeEnum.kPlaneSurface)
             {
                 current_jointType = "PointInPlane";
                 current_jointIdentifier1 = "Sph";
                 current_jointIdentifier2 = "Plane";
             }
-            else if ((int)face_entity1.SurfaceType == 5896 && (int)face_entity2.SurfaceType == 5891)
+            else if (face_entity1.SurfaceType == SurfaceTypeEnum.kSphereSurface && face_entity2.SurfaceType == SurfaceTypeEnum.kCylinderSurface)
             {
                 current_jointType = "PointInLine";
                 current_jointIdentifier1 = "Sph";
                 current_jointIdentifier2 = "Cyl";
             }
-            else if ((int)face_entity1.SurfaceType == 5896 && (int)face_entity2.SurfaceType == 5896)
+            else if (face_entity1.SurfaceType == SurfaceTypeEnum.kSphereSurface && face_entity2.SurfaceType == SurfaceTypeEnum.kSphereSurface)
             {
                 current_jointType = "Spherical";
                 current_jointIdentifier1 = "Sph";
                 current_jointIdentifier2 = "Sph";
             }
-            else if ((int)face_entity1.SurfaceType == 5896 && (int)face_entity2.SurfaceType == 5893)
+            else if (face_entity1.SurfaceType == SurfaceTypeEnum.kSphereSurface && face_entity2.SurfaceType == SurfaceTypeEnum.kConeSurface)
             {
                 current_jointType = "PointInLine";
                 current_jointIdentifier1 = "Sph";
                 current_jointIdentifier2 = "Cone";
             }
-            else if ((int)face_entity1.SurfaceType == 5893 && (int)face_entity2.SurfaceType == 5890)
+            else if (face_entity1.SurfaceType == SurfaceTypeEnum.kConeSurface && face_entity2.SurfaceType == SurfaceTypeEnum.kPlaneSurface)
             {
                 current_jointType = "LineInPlane";
                 current_jointIdentifier1 = "Cone";
                 current_jointIdentifier2 = "Plane";
             }
-            else if ((int)face_entity1.SurfaceType == 5893 && (int)face_entity2.SurfaceType == 5891)
+            else if (face_entity1.SurfaceType == SurfaceTypeEnum.kConeSurface && face_entity2.SurfaceType == SurfaceTypeEnum.kCylinderSurface)
             {
                 current_jointType = "Cylindrical";
                 current_jointIdentifier1 = "Cone";
                 current_jointIdentifier2 = "Cyl";
             }
-            else if ((int)face_entity1.SurfaceType == 5893 && (int)face_entity2.SurfaceType == 5896)
+            else if (face_entity1.SurfaceType == SurfaceTypeEnum.kConeSurface && face_entity2.SurfaceType == SurfaceTypeEnum.kSphereSurface)
             {
                 current_jointType = "PointInLine";
                 current_jointIdentifier1 = "Cone";
                 current_jointIdentifier2 = "Sph";
             }
-            else if ((int)face_entity1.SurfaceType == 5893 && (int)face_entity2.SurfaceType == 5893)
+            else if (face_entity1.SurfaceType == SurfaceTypeEnum.kConeSurface && face_entity2.SurfaceType == SurfaceTypeEnum.kConeSurface)
             {
                 current_jointType = "Cylindrical";
                 current_jointIdentifier1 = "Cone";
@@ -1155,16 +1155,16 @@ namespace INMotion2009Project
             current_jointIdentifier1 = "X";
             current_jointIdentifier2 = "X";
 
-            if ((int)face_entity1.SurfaceType == 5890)
+            if (face_entity1.SurfaceType == SurfaceTypeEnum.kPlaneSurface)
             {
-                if ((int)edge_entity2.CurveType == 5122)
+                if (edge_entity2.CurveType == CurveTypeEnum.kLineCurve)
                 {
                     current_jointType = "LineInPlane";
                     current_jointIdentifier1 = "Plane";
                     current_jointIdentifier2 = "EdgeLinear";
 
                 }
-                else if ((int)edge_entity2.CurveType == 5124)
+                else if (edge_entity2.CurveType == CurveTypeEnum.kCircleCurve)
                 {
                     current_jointType = "Planar";
                     current_jointIdentifier1 = "Plane";
@@ -1173,17 +1173,17 @@ namespace INMotion2009Project
 
                 }
             }
-            else if ((int)face_entity1.SurfaceType == 5891)
+            else if (face_entity1.SurfaceType == SurfaceTypeEnum.kCylinderSurface)
             {
 
-                if ((int)edge_entity2.CurveType == 5122)
+                if (edge_entity2.CurveType == CurveTypeEnum.kLineCurve)
                 {
                     current_jointType = "Cylindrical";
                     current_jointIdentifier1 = "Cyl";
                     current_jointIdentifier2 = "EdgeLinear";
 
                 }
-                else if ((int)edge_entity2.CurveType == 5124)
+                else if (edge_entity2.CurveType == CurveTypeEnum.kCircleCurve)
                 {
                     current_jointType = "LineInPlane";
                     current_jointIdentifier1 = "Cyl";
@@ -1191,17 +1191,17 @@ namespace INMotion2009Project
 
                 }
             }
-            else if ((int)face_entity1.SurfaceType == 5896)
+            else if (face_entity1.SurfaceType == SurfaceTypeEnum.kSphereSurface)
             {
 
-                if ((int)edge_entity2.CurveType == 5122)
+                if (edge_entity2.CurveType == CurveTypeEnum.kLineCurve)
                 {
                     current_jointType = "PointInLine";
                     current_jointIdentifier1 = "Sph";
                     current_jointIdentifier2 = "EdgeLinear";
 
                 }
-                else if ((int)edge_entity2.CurveType == 5124)
+                else if (edge_entity2.CurveType == CurveTypeEnum.kCircleCurve)
                 {
                     current_jointType = "PointInPlane";
                     current_jointIdentifier1 = "Sph";
@@ -1209,17 +1209,17 @@ namespace INMotion2009Project
 
                 }
             }
-            else if ((int)face_entity1.SurfaceType == 5893)
+            else if (face_entity1.SurfaceType == SurfaceTypeEnum.kConeSurface)
             {
 
-                if ((int)edge_entity2.CurveType == 5122)
+                if (edge_entity2.CurveType == CurveTypeEnum.kLineCurve)
                 {
                     current_jointType = "Cylindrical";
                     current_jointIdentifier1 = "Cone";
                     current_jointIdentifier2 = "EdgeLinear";
 
                 }
-                else if ((int)edge_entity2.CurveType == 5124)
+                else if (edge_entity2.CurveType == CurveTypeEnum.kCircleCurve)
                 {
                     current_jointType = "LineInPlane";
                     current_jointIdentifier1 = "Cone";
@@ -1240,25 +1240,25 @@ namespace INMotion2009Project
             current_jointIdentifier1 = "X";
             current_jointIdentifier2 = "X";
 
-            if ((int)face_entity1.SurfaceType == 5890)
+            if (face_entity1.SurfaceType == SurfaceTypeEnum.kPlaneSurface)
             {
                 current_jointType = "Planar";
                 current_jointIdentifier1 = "Plane";
                 current_jointIdentifier2 = "Workplane";
             }
-            else if ((int)face_entity1.SurfaceType == 5891)
+            else if (face_entity1.SurfaceType == SurfaceTypeEnum.kCylinderSurface)
             {
                 current_jointType = "LineInPlane";
                 current_jointIdentifier1 = "Cyl";
                 current_jointIdentifier2 = "Workplane";
             }
-            else if ((int)face_entity1.SurfaceType == 5896)
+            else if (face_entity1.SurfaceType == SurfaceTypeEnum.kSphereSurface)
             {
                 current_jointType = "PointInPlane";
                 current_jointIdentifier1 = "Sph";
                 current_jointIdentifier2 = "Workplane";
             }
-            else if ((int)face_entity1.SurfaceType == 5893)
+            else if (face_entity1.SurfaceType == SurfaceTypeEnum.kConeSurface)
             {
                 current_jointType = "LineInPlane";
                 current_jointIdentifier1 = "Cone";
@@ -1272,25 +1272,25 @@ namespace INMotion2009Project
             current_jointIdentifier1 = "X";
             current_jointIdentifier2 = "X";
 
-            if ((int)face_entity1.SurfaceType == 5890)
+            if (face_entity1.SurfaceType == SurfaceTypeEnum.kPlaneSurface)
             {
                 current_jointType = "LineInPlane";
                 current_jointIdentifier1 = "Plane";
                 current_jointIdentifier2 = "Workaxis";
             }
-            else if ((int)face_entity1.SurfaceType == 5891)
+            else if (face_entity1.SurfaceType == SurfaceTypeEnum.kCylinderSurface)
             {
                 current_jointType = "Cylindrical";
                 current_jointIdentifier1 = "Cyl";
                 current_jointIdentifier2 = "Workaxis";
             }
-            else if ((int)face_entity1.SurfaceType == 5896)
+            else if (face_entity1.SurfaceType == SurfaceTypeEnum.kSphereSurface)
             {
                 current_jointType = "PointInLine";
                 current_jointIdentifier1 = "Sph";
                 current_jointIdentifier2 = "Workaxis";
             }
-            else if ((int)face_entity1.SurfaceType == 5893)
+            else if (face_entity1.SurfaceType == SurfaceTypeEnum.kConeSurface)
             {
                 current_jointType = "Cylindrical";
                 current_jointIdentifier1 = "Cone";
@@ -1304,25 +1304,25 @@ namespace INMotion2009Project
             current_jointIdentifier1 = "X";
             current_jointIdentifier2 = "X";
 
-            if ((int)face_entity1.SurfaceType == 5890)
+            if (face_entity1.SurfaceType == SurfaceTypeEnum.kPlaneSurface)
             {
                 current_jointType = "PointInPlane";
                 current_jointIdentifier1 = "Plane";
                 current_jointIdentifier2 = "Workpoint";
             }
-            else if ((int)face_entity1.SurfaceType == 5891)
+            else if (face_entity1.SurfaceType == SurfaceTypeEnum.kCylinderSurface)
             {
                 current_jointType = "PointInLine";
                 current_jointIdentifier1 = "Cyl";
                 current_jointIdentifier2 = "Workpoint";
             }
-            else if ((int)face_entity1.SurfaceType == 5896)
+            else if (face_entity1.SurfaceType == SurfaceTypeEnum.kSphereSurface)
             {
                 current_jointType = "Spherical";
                 current_jointIdentifier1 = "Sph";
                 current_jointIdentifier2 = "Workpoint";
             }
-            else if ((int)face_entity1.SurfaceType == 5893)
+            else if (face_entity1.SurfaceType == SurfaceTypeEnum.kConeSurface)
             {
                 current_jointType = "PointInLine";
                 current_jointIdentifier1 = "Cone";
@@ -1336,28 +1336,28 @@ namespace INMotion2009Project
             current_jointIdentifier1 = "X";
             current_jointIdentifier2 = "X";
 
-            if ((int)edge_entity1.CurveType == 5124 && (int)edge_entity2.CurveType == 5124)
+            if (edge_entity1.CurveType == CurveTypeEnum.kCircleCurve && edge_entity2.CurveType == CurveTypeEnum.kCircleCurve)
             {
                 current_jointType = "Cylindrical";
                 current_jointIdentifier1 = "EdgeCircular";
                 current_jointIdentifier2 = "EdgeCircular";
 
             }
-            else if ((int)edge_entity1.CurveType == 5124 && (int)edge_entity2.CurveType == 5122)
+            else if (edge_entity1.CurveType == CurveTypeEnum.kCircleCurve && edge_entity2.CurveType == CurveTypeEnum.kLineCurve)
             {
                 current_jointType = "LineInPlane";
                 current_jointIdentifier1 = "EdgeCircular";
                 current_jointIdentifier2 = "EdgeLinear";
 
             }
-            else if ((int)edge_entity1.CurveType == 5122 && (int)edge_entity2.CurveType == 5124)
+            else if (edge_entity1.CurveType == CurveTypeEnum.kLineCurve && edge_entity2.CurveType == CurveTypeEnum.kCircleCurve)
             {
                 current_jointType = "LineInPlane";
                 current_jointIdentifier1 = "EdgeLinear";
                 current_jointIdentifier2 = "EdgeCircular";
 
             }
-            else if ((int)edge_entity1.CurveType == 5122 && (int)edge_entity2.CurveType == 5122)
+            else if (edge_entity1.CurveType == CurveTypeEnum.kLineCurve && edge_entity2.CurveType == CurveTypeEnum.kLineCurve)
             {
                 current_jointType = "Cylindrical";
                 current_jointIdentifier1 = "EdgeLinear";
@@ -1377,13 +1377,13 @@ namespace INMotion2009Project
             current_jointIdentifier1 = "X";
             current_jointIdentifier2 = "X";
 
-            if ((int)edge_entity1.CurveType == 5122)
+            if (edge_entity1.CurveType == CurveTypeEnum.kLineCurve)
             {
                 current_jointType = "LineInPlane";
                 current_jointIdentifier1 = "EdgeLinear";
                 current_jointIdentifier2 = "Workplane";
             }
-            else if ((int)edge_entity1.CurveType == 5124)
+            else if (edge_entity1.CurveType == CurveTypeEnum.kCircleCurve)
             {
                 current_jointType = "Planar";
                 current_jointIdentifier1 = "EdgeCircular";
@@ -1397,13 +1397,13 @@ namespace INMotion2009Project
             current_jointIdentifier1 = "X";
             current_jointIdentifier2 = "X";
 
-            if ((int)edge_entity1.CurveType == 5122)
+            if (edge_entity1.CurveType == CurveTypeEnum.kLineCurve)
             {
                 current_jointType = "LineInPlane";
                 current_jointIdentifier1 = "EdgeLinear";
                 current_jointIdentifier2 = "Workaxis";
             }
-            else if ((int)edge_entity1.CurveType == 5124)
+            else if (edge_entity1.CurveType == CurveTypeEnum.kCircleCurve)
             {
                 current_jointType = "Planar";
                 current_jointIdentifier1 = "EdgeCircular";
@@ -1417,13 +1417,13 @@ namespace INMotion2009Project
             current_jointIdentifier1 = "X";
             current_jointIdentifier2 = "X";
 
-            if ((int)edge_entity1.CurveType == 5122)
+            if (edge_entity1.CurveType == CurveTypeEnum.kLineCurve)
             {
                 current_jointType = "PointInLine";
                 current_jointIdentifier1 = "EdgeLinear";
                 current_jointIdentifier2 = "Workpoint";
             }
-            else if ((int)edge_entity1.CurveType == 5124)
+            else if (edge_entity1.CurveType == CurveTypeEnum.kCircleCurve)
             {
                 current_jointType = "PointInPlane";
                 current_jointIdentifier1 = "EdgeCircular";

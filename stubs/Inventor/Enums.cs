@@ -1,5 +1,5 @@
 // Stand-in for Autodesk Inventor's enumerations (Autodesk.Inventor.Interop, namespace Inventor).
-// The surface and curve types keep Inventor's numbers, which the add-in compares.
+// The surface and curve types keep Inventor's numbers.
 namespace Inventor
 {
     public enum DocumentTypeEnum { kUnknownDocumentObject = 12289, kPartDocumentObject = 12290, kAssemblyDocumentObject = 12291 }
