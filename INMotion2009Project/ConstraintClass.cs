@@ -108,7 +108,6 @@ namespace INMotion2009Project
         public bool AllowZRotation { get { return m_allowZRotation; } set { m_allowZRotation = value; } }
         #endregion
         //****************************************************************************************
-        double m_PI = 3.141592653589793;
         public ConstraintClass(int _index, AssemblyConstraint _constraint, OccurrenceClass _occurrenceClass1, OccurrenceClass _occurrenceClass2, BrowserNode _browserNode, BrowserNode _browserNode2, string _jointName, string _jointType, string _jointIdentifier1, string _jointIdentifier2, string _offset, double _offsetValue)
         {
             m_index = _index;
@@ -460,15 +459,15 @@ namespace INMotion2009Project
                 entity_z.ScaleBy(-1.0);
             }
 
-            //Get tinier value that _entity_ParamPoint
-            SurfaceEvaluator m_geometryEvaluator = entity.Evaluator;
+            //A point on the entity, which sets the marker's x axis
+            SurfaceEvaluator geometryEvaluator = entity.Evaluator;
 
             double[] paramArray = new double[2];
             paramArray.SetValue(0, 0);
             paramArray.SetValue(1, 1);
 
             double[] paramPoint = new double[3];
-            m_geometryEvaluator.GetPointAtParam(ref paramArray, ref paramPoint);
+            geometryEvaluator.GetPointAtParam(ref paramArray, ref paramPoint);
 
             Matrix constraintMarkerTransformationf;
             constraintMarkerTransformationf = GetCommonEntityTransformationF(entity_MainPoint, paramPoint, entity_z);
@@ -484,14 +483,14 @@ namespace INMotion2009Project
 
 
             //Get 0,0 and n,0 inFormation
-            SurfaceEvaluator m_geometryEvaluator = entity.Evaluator;
+            SurfaceEvaluator geometryEvaluator = entity.Evaluator;
 
             double[] paramArray = new double[2];
             paramArray.SetValue(0, 0);
             paramArray.SetValue(0, 1);
 
             double[] paramPoint = new double[3];
-            m_geometryEvaluator.GetPointAtParam(ref paramArray, ref paramPoint);
+            geometryEvaluator.GetPointAtParam(ref paramArray, ref paramPoint);
 
             Matrix constraintMarkerTransformationf;
             constraintMarkerTransformationf = GetCommonEntityTransformationF(entity_MainPoint, paramPoint, entity_z);
@@ -505,14 +504,14 @@ namespace INMotion2009Project
 
 
             //Get 0,0 and n,0 inFormation
-            SurfaceEvaluator m_geometryEvaluator = entity.Evaluator;
+            SurfaceEvaluator geometryEvaluator = entity.Evaluator;
 
             double[] paramArray = new double[2];
             paramArray.SetValue(0, 0);
             paramArray.SetValue(0, 1);
 
             double[] paramPoint = new double[3];
-            m_geometryEvaluator.GetPointAtParam(ref paramArray, ref paramPoint);
+            geometryEvaluator.GetPointAtParam(ref paramArray, ref paramPoint);
 
             Matrix constraintMarkerTransformationf;
             constraintMarkerTransformationf = GetCommonEntityTransformationF(entity_MainPoint, paramPoint, entity_z);
@@ -525,18 +524,18 @@ namespace INMotion2009Project
             Point entity_MainPoint = entity.CenterPoint;
 
             //Get local z-axis of the spherical marker.
-            SurfaceEvaluator m_geometryEvaluator = entity.Evaluator;
+            SurfaceEvaluator geometryEvaluator = entity.Evaluator;
 
             double[] paramArray0 = new double[2];
             paramArray0.SetValue(0, 0);
             paramArray0.SetValue(0, 1);
 
             double[] paramPoint0 = new double[3];
-            m_geometryEvaluator.GetPointAtParam(ref paramArray0, ref paramPoint0);
+            geometryEvaluator.GetPointAtParam(ref paramArray0, ref paramPoint0);
 
-            double gap0X = (double)paramPoint0.GetValue(0) - entity_MainPoint.X;
-            double gap0Y = (double)paramPoint0.GetValue(1) - entity_MainPoint.Y;
-            double gap0Z = (double)paramPoint0.GetValue(2) - entity_MainPoint.Z;
+            double gap0X = paramPoint0[0] - entity_MainPoint.X;
+            double gap0Y = paramPoint0[1] - entity_MainPoint.Y;
+            double gap0Z = paramPoint0[2] - entity_MainPoint.Z;
             Vector entity_z = m_OTG.CreateVector(gap0X, gap0Y, gap0Z);
             entity_z.Normalize();
 
@@ -547,11 +546,11 @@ namespace INMotion2009Project
             paramArray1.SetValue(0, 1);
 
             double[] paramPoint1 = new double[3];
-            m_geometryEvaluator.GetPointAtParam(ref paramArray1, ref paramPoint1);
+            geometryEvaluator.GetPointAtParam(ref paramArray1, ref paramPoint1);
 
-            double gap1X = (double)paramPoint1.GetValue(0) - entity_MainPoint.X;
-            double gap1Y = (double)paramPoint1.GetValue(1) - entity_MainPoint.Y;
-            double gap1Z = (double)paramPoint1.GetValue(2) - entity_MainPoint.Z;
+            double gap1X = paramPoint1[0] - entity_MainPoint.X;
+            double gap1Y = paramPoint1[1] - entity_MainPoint.Y;
+            double gap1Z = paramPoint1[2] - entity_MainPoint.Z;
             Vector temp_x = m_OTG.CreateVector(gap1X, gap1Y, gap1Z);
             temp_x.Normalize();
 
@@ -573,18 +572,18 @@ namespace INMotion2009Project
             Point entity_MainPoint = circle.Center;
             Vector entity_z = circle.Normal.AsVector();
 
-            //Get tinier value that _entity_ParamPoint
-            CurveEvaluator m_geometryEvaluator = circle.Evaluator;
+            //A point on the entity, which sets the marker's x axis
+            CurveEvaluator geometryEvaluator = circle.Evaluator;
 
             double[] paramArray = new double[1];
             paramArray.SetValue(0, 0);
 
             double[] paramPoint = new double[3];
-            m_geometryEvaluator.GetPointAtParam(ref paramArray, ref paramPoint);
+            geometryEvaluator.GetPointAtParam(ref paramArray, ref paramPoint);
 
-            double gapX = (double)paramPoint.GetValue(0) - entity_MainPoint.X;
-            double gapY = (double)paramPoint.GetValue(1) - entity_MainPoint.Y;
-            double gapZ = (double)paramPoint.GetValue(2) - entity_MainPoint.Z;
+            double gapX = paramPoint[0] - entity_MainPoint.X;
+            double gapY = paramPoint[1] - entity_MainPoint.Y;
+            double gapZ = paramPoint[2] - entity_MainPoint.Z;
             Vector temp_x = m_OTG.CreateVector(gapX, gapY, gapZ);
 
             temp_x.Normalize();
@@ -601,18 +600,18 @@ namespace INMotion2009Project
             Point entity_MainPoint = _arc3d.Center;
             Vector entity_z = _arc3d.Normal.AsVector();
 
-            //Get tinier value that _entity_ParamPoint
-            CurveEvaluator m_geometryEvaluator = _arc3d.Evaluator;
+            //A point on the entity, which sets the marker's x axis
+            CurveEvaluator geometryEvaluator = _arc3d.Evaluator;
 
             double[] paramArray = new double[1];
             paramArray.SetValue(0, 0);
 
             double[] paramPoint = new double[3];
-            m_geometryEvaluator.GetPointAtParam(ref paramArray, ref paramPoint);
+            geometryEvaluator.GetPointAtParam(ref paramArray, ref paramPoint);
 
-            double gapX = (double)paramPoint.GetValue(0) - entity_MainPoint.X;
-            double gapY = (double)paramPoint.GetValue(1) - entity_MainPoint.Y;
-            double gapZ = (double)paramPoint.GetValue(2) - entity_MainPoint.Z;
+            double gapX = paramPoint[0] - entity_MainPoint.X;
+            double gapY = paramPoint[1] - entity_MainPoint.Y;
+            double gapZ = paramPoint[2] - entity_MainPoint.Z;
             Vector temp_x = m_OTG.CreateVector(gapX, gapY, gapZ);
 
             temp_x.Normalize();
@@ -627,23 +626,23 @@ namespace INMotion2009Project
         //Get transformation F of EdgeLinearEntity
         private Matrix GetEdgeLinearMarkerTransformationF(Edge edgeLinear)
         {
-            CurveEvaluator m_geometryEvaluator = edgeLinear.Evaluator;
+            CurveEvaluator geometryEvaluator = edgeLinear.Evaluator;
 
             double[] paramArray0 = new double[1];
             paramArray0.SetValue(0, 0);
             double[] paramPoint0 = new double[3];
-            m_geometryEvaluator.GetPointAtParam(ref paramArray0, ref paramPoint0);
+            geometryEvaluator.GetPointAtParam(ref paramArray0, ref paramPoint0);
 
-            Point entity_MainPoint = this.m_OTG.CreatePoint((double)paramPoint0.GetValue(0), (double)paramPoint0.GetValue(1), (double)paramPoint0.GetValue(2));
+            Point entity_MainPoint = this.m_OTG.CreatePoint(paramPoint0[0], paramPoint0[1], paramPoint0[2]);
 
             double[] paramArray1 = new double[1];
             paramArray1.SetValue(1, 0);
             double[] paramPoint1 = new double[3];
-            m_geometryEvaluator.GetPointAtParam(ref paramArray1, ref paramPoint1);
+            geometryEvaluator.GetPointAtParam(ref paramArray1, ref paramPoint1);
 
-            double gapX = (double)paramPoint1.GetValue(0) - (double)paramPoint0.GetValue(0);
-            double gapY = (double)paramPoint1.GetValue(1) - (double)paramPoint0.GetValue(1);
-            double gapZ = (double)paramPoint1.GetValue(2) - (double)paramPoint0.GetValue(2);
+            double gapX = paramPoint1[0] - paramPoint0[0];
+            double gapY = paramPoint1[1] - paramPoint0[1];
+            double gapZ = paramPoint1[2] - paramPoint0[2];
             Vector vectorZ = m_OTG.CreateVector(gapX, gapY, gapZ);
             vectorZ.Normalize();
 
@@ -990,24 +989,24 @@ namespace INMotion2009Project
             double returnAngle;
             if (angleZ < 0.1)
             {
-                if (angleY >= m_PI / 2 && angleY < m_PI)
+                if (angleY >= Math.PI / 2 && angleY < Math.PI)
                 {
                     returnAngle = angleX;
                 }
                 else
                 {
-                    returnAngle = m_PI - angleX;
+                    returnAngle = Math.PI - angleX;
                 }
             }
             else
             {
-                if (angleY >= 0 && angleY < m_PI / 2)
+                if (angleY >= 0 && angleY < Math.PI / 2)
                 {
                     returnAngle = angleX;
                 }
                 else
                 {
-                    returnAngle = m_PI - angleX;
+                    returnAngle = Math.PI - angleX;
                 }
             }
             return returnAngle;
@@ -1225,7 +1224,7 @@ namespace INMotion2009Project
 
 
         //Get Z-axis offset value between ConstraintMarker1 and ConstraintMarker2.
-        public double GetDistanceZForConstraintMarkers00()
+        public double GetAssemblyDistanceZForConstraintMarkers()
         {
             //Get remaining entity transformation f
             Matrix transformationF1 = GetEntityTransformationFFromIdentifier(m_jointIdentifier1, 1);
@@ -1268,15 +1267,15 @@ namespace INMotion2009Project
         //Get CADSM JointMarker on specified part.
         private CSMMarker GetJointMarker(CSMPart part, Matrix constraintMarkerTransformationf, string _label)
         {
-            double fromCentimeterToMilimeter = 0.01;
+            double fromCentimeterToMeter = 0.01;
 
-            double fromCentimeterToMilimeterX = constraintMarkerTransformationf.Translation.X * fromCentimeterToMilimeter;
-            double fromCentimeterToMilimeterY = constraintMarkerTransformationf.Translation.Y * fromCentimeterToMilimeter;
-            double fromCentimeterToMilimeterZ = constraintMarkerTransformationf.Translation.Z * fromCentimeterToMilimeter;
+            double fromCentimeterToMeterX = constraintMarkerTransformationf.Translation.X * fromCentimeterToMeter;
+            double fromCentimeterToMeterY = constraintMarkerTransformationf.Translation.Y * fromCentimeterToMeter;
+            double fromCentimeterToMeterZ = constraintMarkerTransformationf.Translation.Z * fromCentimeterToMeter;
 
-            constraintMarkerTransformationf.set_Cell(1, 4, fromCentimeterToMilimeterX);
-            constraintMarkerTransformationf.set_Cell(2, 4, fromCentimeterToMilimeterY);
-            constraintMarkerTransformationf.set_Cell(3, 4, fromCentimeterToMilimeterZ);
+            constraintMarkerTransformationf.set_Cell(1, 4, fromCentimeterToMeterX);
+            constraintMarkerTransformationf.set_Cell(2, 4, fromCentimeterToMeterY);
+            constraintMarkerTransformationf.set_Cell(3, 4, fromCentimeterToMeterZ);
 
             CSMMarker jointMarker = (CSMMarker)part.AddMarker();
 
@@ -1293,15 +1292,15 @@ namespace INMotion2009Project
         //Get CADSM JointMarker in the level of CSM assembly.
         private CSMMarker GetJointMarkerForAssembly(Matrix _entityTransformationF, string _label)
         {
-            double fromCentimeterToMilimeter = 0.01;
+            double fromCentimeterToMeter = 0.01;
 
-            double fromCentimeterToMilimeterX = _entityTransformationF.Translation.X * fromCentimeterToMilimeter;
-            double fromCentimeterToMilimeterY = _entityTransformationF.Translation.Y * fromCentimeterToMilimeter;
-            double fromCentimeterToMilimeterZ = _entityTransformationF.Translation.Z * fromCentimeterToMilimeter;
+            double fromCentimeterToMeterX = _entityTransformationF.Translation.X * fromCentimeterToMeter;
+            double fromCentimeterToMeterY = _entityTransformationF.Translation.Y * fromCentimeterToMeter;
+            double fromCentimeterToMeterZ = _entityTransformationF.Translation.Z * fromCentimeterToMeter;
 
-            _entityTransformationF.set_Cell(1, 4, fromCentimeterToMilimeterX);
-            _entityTransformationF.set_Cell(2, 4, fromCentimeterToMilimeterY);
-            _entityTransformationF.set_Cell(3, 4, fromCentimeterToMilimeterZ);
+            _entityTransformationF.set_Cell(1, 4, fromCentimeterToMeterX);
+            _entityTransformationF.set_Cell(2, 4, fromCentimeterToMeterY);
+            _entityTransformationF.set_Cell(3, 4, fromCentimeterToMeterZ);
 
             CSMMarker jointMarker = (CSMMarker)aAssembly.AddMarker();
 
@@ -1451,12 +1450,12 @@ namespace INMotion2009Project
 
         private double ConvertRadiansToDegrees(double _radians)
         {
-            double dRet = _radians * (180 / m_PI);
+            double dRet = _radians * (180 / Math.PI);
 
             return dRet;
         }
 
-        private Matrix ShallowCopyTransformation(Matrix _input)
+        private Matrix CopyTransformation(Matrix _input)
         {
             Matrix output = m_OTG.CreateMatrix();
 
@@ -1464,8 +1463,8 @@ namespace INMotion2009Project
             {
                 for (int j = 1; j < 5; j++)
                 {
-                    double nTh = _input.get_Cell(i, j);
-                    output.set_Cell(i, j, nTh);
+                    double cell = _input.get_Cell(i, j);
+                    output.set_Cell(i, j, cell);
                 }
             }
 
