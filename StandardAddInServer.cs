@@ -472,13 +472,13 @@ namespace INMotion2009Addin
         private bool CheckINMotionEnvironment()
         {
             Inventor.Environment INMotionEnvironment = null;
-            Inventor.Environments m_environments = m_userInterfaceManager.Environments;
+            Inventor.Environments environments = m_userInterfaceManager.Environments;
 
-            for (int i = 1; i <= m_environments.Count; i++)
+            for (int i = 1; i <= environments.Count; i++)
             {
-                if (m_environments[i].InternalName == "INxMotionEnvironment")
+                if (environments[i].InternalName == "INxMotionEnvironment")
                 {
-                    INMotionEnvironment = m_environments[i];
+                    INMotionEnvironment = environments[i];
                 }
             }
 

@@ -133,23 +133,23 @@ namespace INMotion2009Project
         }
 
         //Show Dialog modeless task pane
-        protected void ShowCommandDialog(Form m_cmdDlg)
+        protected void ShowCommandDialog(Form _cmdDlg)
         {
-            if (m_cmdDlg != null)
+            if (_cmdDlg != null)
             {
-                m_cmdDlg.Activate();
-                m_cmdDlg.ShowInTaskbar = false;
-                m_cmdDlg.Show(m_windowsWrapperForForm);
+                _cmdDlg.Activate();
+                _cmdDlg.ShowInTaskbar = false;
+                _cmdDlg.Show(m_windowsWrapperForForm);
             }
         }
         //Show Dialog modal task pane
-        protected void ShowCommandDialogModal(Form m_cmdDlg)
+        protected void ShowCommandDialogModal(Form _cmdDlg)
         {
-            if (m_cmdDlg != null)
+            if (_cmdDlg != null)
             {
-                m_cmdDlg.Activate();
-                m_cmdDlg.ShowInTaskbar = false;
-                m_cmdDlg.ShowDialog(m_windowsWrapperForForm);
+                _cmdDlg.Activate();
+                _cmdDlg.ShowInTaskbar = false;
+                _cmdDlg.ShowDialog(m_windowsWrapperForForm);
             }
         }
 

@@ -1655,8 +1655,7 @@ namespace INMotion2009Project
             ClientBrowserNodeDefinition _nodeDefinition = m_browserPanes.CreateBrowserNodeDefinition(_nodeName, _id, _ClientNodeResource, _tooltip, Type.Missing, Type.Missing, _stateIconToolTip);
             BrowserNodeDefinition _browserNodeDefinition = (BrowserNodeDefinition)_nodeDefinition;
             BrowserNode _childBrowserNode = _parentNode.AddChild(_browserNodeDefinition);
-            object Attribs = null;
-            ObjectCollection nodeObjects = m_inventorApplication.TransientObjects.CreateObjectCollection(Attribs);
+            ObjectCollection nodeObjects = m_inventorApplication.TransientObjects.CreateObjectCollection(null);
             nodeObjects.Add(_nodeDefinition);
             try
             {
@@ -1715,9 +1714,7 @@ namespace INMotion2009Project
         private ClientNodeResource AddBMPAsClientNodeResource(Bitmap _bitmap, int id)
         {
             //Set the icons
-            System.Drawing.Image image = _bitmap;
-
-            stdole.IPictureDisp ipicture = (stdole.IPictureDisp)Microsoft.VisualBasic.Compatibility.VB6.Support.ImageToIPictureDisp(image);
+            stdole.IPictureDisp ipicture = Microsoft.VisualBasic.Compatibility.VB6.Support.ImageToIPictureDisp(_bitmap);
             ClientNodeResource _clientNodeResource = m_clientNodeResources.Add(m_inmotionIdentifier, id, ipicture);
             return _clientNodeResource;
         }
@@ -1886,10 +1883,10 @@ namespace INMotion2009Project
         {
             OccurrenceClass _occurrenceClass = null;
             SelectSet _SelectSet = m_assemblyDocument.SelectSet;
-            BrowserNodeDefinition _Node2Definition = (BrowserNodeDefinition)_SelectSet[1];
+            BrowserNodeDefinition _selectedNodeDefinition = (BrowserNodeDefinition)_SelectSet[1];
             foreach (OccurrenceClass _currentOccurrenceClass in this.m_occurrenceClassList)
             {
-                if (Object.ReferenceEquals(_currentOccurrenceClass.BrowserNode.BrowserNodeDefinition, _Node2Definition))
+                if (Object.ReferenceEquals(_currentOccurrenceClass.BrowserNode.BrowserNodeDefinition, _selectedNodeDefinition))
                 {
                     _occurrenceClass = _currentOccurrenceClass;
                 }
@@ -1910,8 +1907,8 @@ namespace INMotion2009Project
                 SelectSet _SelectSet = m_assemblyDocument.SelectSet;
                 try
                 {
-                    BrowserNodeDefinition _Node2Definition = (BrowserNodeDefinition)_SelectSet[1];
-                    switch (_Node2Definition.ToolTipText)
+                    BrowserNodeDefinition _selectedNodeDefinition = (BrowserNodeDefinition)_SelectSet[1];
+                    switch (_selectedNodeDefinition.ToolTipText)
                     {
                         case "Revolute":
                             break;
@@ -2009,10 +2006,10 @@ namespace INMotion2009Project
                 try
                 {
 
-                    BrowserNodeDefinition _Node2Definition = (BrowserNodeDefinition)_SelectSet[1];
+                    BrowserNodeDefinition _selectedNodeDefinition = (BrowserNodeDefinition)_SelectSet[1];
                     DeleteAllContextMenuControls(CommandBar);
                     MarkerClass current_markerClass;
-                    switch (_Node2Definition.ToolTipText)
+                    switch (_selectedNodeDefinition.ToolTipText)
                     {
                         case "Revolute":
 
@@ -2058,7 +2055,7 @@ namespace INMotion2009Project
                             CommandBar.Controls.AddButton(m_showForceTorqueGraphButton);
                             break;
                         case "Marker":
-                            current_markerClass = this.GetMarkerClassFromBrowserNodeDefinition(_Node2Definition);
+                            current_markerClass = this.GetMarkerClassFromBrowserNodeDefinition(_selectedNodeDefinition);
                             
                             if (current_markerClass.IsShowMarker)
                             {
@@ -2119,7 +2116,7 @@ namespace INMotion2009Project
                         default: break;
 
                     }
-                    this.m_selectedBrowserNodeDefinition = _Node2Definition;
+                    this.m_selectedBrowserNodeDefinition = _selectedNodeDefinition;
 
                 }
                 catch
@@ -2307,12 +2304,12 @@ namespace INMotion2009Project
                 aAssembly.Gravity = m_gravityArray;
                 CSMMarker CADSMAssemblyMarker = (CSMMarker)aAssembly.AddMarker();
                 CADSMAssemblyMarker.Name = "AssemblyOriginMarker";
-                double[] m_Mf = new double[] {1,0,0,0,
+                double[] mff = new double[] {1,0,0,0,
                                               0,1,0,0,
                                               0,0,1,0,
                                               0,0,0,1};
 
-                CADSMAssemblyMarker.MFf = m_Mf;
+                CADSMAssemblyMarker.MFf = mff;
             }
             catch (Exception e)
             {
@@ -2440,14 +2437,13 @@ namespace INMotion2009Project
                 }
                 if (!_foundOccurrence)
                 {
-                    OccurrenceClass nullOccurrenceClass = null;
                     if (_currentOccurrence.Grounded)
                     {
-                        BuildEachOccurrenceNode(_currentOccurrence, m_BrowserNode_fixed, 0, nullOccurrenceClass);
+                        BuildEachOccurrenceNode(_currentOccurrence, m_BrowserNode_fixed, 0, null);
                     }
                     else
                     {
-                        BuildEachOccurrenceNode(_currentOccurrence, m_BrowserNode_movable, 0, nullOccurrenceClass);
+                        BuildEachOccurrenceNode(_currentOccurrence, m_BrowserNode_movable, 0, null);
                     }
                     m_fileDirty = true;
                 }
@@ -2458,16 +2454,16 @@ namespace INMotion2009Project
                 int j = 0;
                 foreach (OccurrenceClass _occurrenceClass in this.m_occurrenceClassList)
                 {
-                    bool _foundOccurrence = true;
+                    bool _occurrenceRemoved = true;
                     foreach (ComponentOccurrence _currentOccurrence in m_occurrences)
                     {
                         if (object.ReferenceEquals(_currentOccurrence, _occurrenceClass.Occurrence))
                         {
-                            _foundOccurrence = false;
+                            _occurrenceRemoved = false;
                         }
 
                     }
-                    if (_foundOccurrence)
+                    if (_occurrenceRemoved)
                     {
                         foreach (ConstraintClass _constraintClass in m_constraintClassList)
                         {
@@ -2584,19 +2580,19 @@ namespace INMotion2009Project
                     int k = 0;
                     foreach (ConstraintClass _constraintClass in this.m_constraintClassList)
                     {
-                        bool _foundTheConstraint = true;
+                        bool _constraintRemoved = true;
                         foreach (AssemblyConstraint _currentConstraint in this.m_constraints)
                         {
                             if (object.ReferenceEquals(_currentConstraint, _constraintClass.Constraint))
                             {
                                 if (!_currentConstraint.Suppressed)
                                 {
-                                    _foundTheConstraint = false;
+                                    _constraintRemoved = false;
                                 }
                             }
 
                         }
-                        if (_foundTheConstraint)
+                        if (_constraintRemoved)
                         {
                             try
                             {
@@ -2678,8 +2674,7 @@ namespace INMotion2009Project
         private void BrowserPanesEvents_OnBrowserNodeGetDisplayObjects(object BrowserNodeDefinition, out ObjectCollection Objects, NameValueMap Context, out HandlingCodeEnum HandlingCode)
         {
             HandlingCode = HandlingCodeEnum.kEventHandled;
-            object Attribs = null;
-            ObjectCollection targets = m_inventorApplication.TransientObjects.CreateObjectCollection(Attribs);
+            ObjectCollection targets = m_inventorApplication.TransientObjects.CreateObjectCollection(null);
             if (m_assemblyDocument.BrowserPanes.ActivePane.Name == "IN-Motion" && m_highlightMarkerOnHover)
             {
                 ClearMarkerHighlightDataSetsAndClientGraphics();
@@ -2831,9 +2826,7 @@ namespace INMotion2009Project
         {
             int currentIndex = GetLastIndexOfMarkerClassList();
 
-            ComponentOccurrence _nilOccurrence = null;
-
-            MarkerClass _currentMarkerClass = new MarkerClass(currentIndex, _nilOccurrence, _browserNode, _isDefaultMarker, true, InventorButton.InventorApplication, _transformationf);
+            MarkerClass _currentMarkerClass = new MarkerClass(currentIndex, null, _browserNode, _isDefaultMarker, true, InventorButton.InventorApplication, _transformationf);
             m_markerClassList.Add(_currentMarkerClass);
             return _currentMarkerClass;
         }
@@ -3414,8 +3407,7 @@ namespace INMotion2009Project
             Vector yVector;
             Vector zVector;
 
-            Matrix markerTempf = _markerClass.TransformationMatrixf;
-            Matrix transformationMatrixf = ShallowCopyTransformation(markerTempf);
+            Matrix transformationMatrixf = CopyTransformation(_markerClass.TransformationMatrixf);
             if (!_markerClass.IsOccurrenceNil)
             {
                 Matrix occurrenceTransformation = _markerClass.Occurrence.Transformation;
@@ -3471,7 +3463,7 @@ namespace INMotion2009Project
             m_highlightMarkerTimer.Stop();
         }
 
-        private Matrix ShallowCopyTransformation(Matrix _input)
+        private Matrix CopyTransformation(Matrix _input)
         {
             Matrix _ouput = m_OTG.CreateMatrix();
             for (int i = 1; i < 5; i++)
@@ -3492,7 +3484,7 @@ namespace INMotion2009Project
             int i = 0;
             foreach (OccurrenceClass _occurrenceClass in m_occurrenceClassList)
             {
-                Matrix _transformation = ShallowCopyTransformation(_occurrenceClass.Occurrence.Transformation);
+                Matrix _transformation = CopyTransformation(_occurrenceClass.Occurrence.Transformation);
                 InputOccurrenceConfigurationClass _inputOccurrenceClass = new InputOccurrenceConfigurationClass(i, _transformation);
                 _inputAssemblyConfigurationClass.AddOccurrenceConfiguration(_inputOccurrenceClass);
 
