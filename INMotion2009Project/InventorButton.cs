@@ -112,12 +112,12 @@ namespace INMotion2009Project
             MotionSessionClass _motionSessionClass = null;
 
             //Find current MotionSessionClass for selected configuration
-            foreach (MotionSessionClass __motionSessionClass in m_motionSessionClassList)
+            foreach (MotionSessionClass _candidate in m_motionSessionClassList)
             {
                 //Find current document name is a member of the class
-                if (__motionSessionClass.DocumentName == mDocument.FullFileName)
+                if (_candidate.DocumentName == mDocument.FullFileName)
                 {
-                    _motionSessionClass = __motionSessionClass;
+                    _motionSessionClass = _candidate;
                 }
             }
             return _motionSessionClass;

@@ -1,5 +1,5 @@
 // Test helper: the add-in loaded in the Inventor stand-in as Inventor loads it (behind the licence check),
-// entering and leaving IN-Motion through the host, and a driver for the dialogs a job opens.
+// entering and leaving IN-Motion through the host, and a driver for the dialogs a command opens.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -90,7 +90,7 @@ namespace INMotion2009Addin.Tests
         public static IEnumerable<string> Labels(BrowserNode parent) { return Children(parent).Select(n => n.BrowserNodeDefinition.Label); }
     }
 
-    // Answers the dialogs that a job opens: a modal one blocks the test's thread, so a timer on that
+    // Answers the dialogs that a command opens: a modal one blocks the test's thread, so a timer on that
     // thread finds it and runs the next expected answer; message boxes are recorded and closed.
     public class DialogDriver : IDisposable
     {
