@@ -145,6 +145,16 @@ namespace INMotion2009Addin
 
                 // UserInterfaceEvents Sink is released from environment change event
                 m_userInterfaceEvents.OnResetCommandBars -= UserInterfaceEventsSink_OnResetCommandBarsEventDelegate;
+                m_userInterfaceEvents.OnResetEnvironments -= new UserInterfaceEventsSink_OnResetEnvironmentsEventHandler(UserInterfaceEvents_OnResetEnvironments);
+                m_userInterfaceEvents.OnEnvironmentChange -= new UserInterfaceEventsSink_OnEnvironmentChangeEventHandler(m_userInterfaceEvents_OnEnvironmentChange);
+
+                // Application events
+                m_applicationEvents.OnActivateDocument -= new ApplicationEventsSink_OnActivateDocumentEventHandler(m_applicationEvents_OnActivateDocument);
+                m_applicationEvents.OnNewEditObject -= new ApplicationEventsSink_OnNewEditObjectEventHandler(m_applicationEvents_OnNewEditObject);
+                m_applicationEvents.OnTerminateDocument -= new ApplicationEventsSink_OnTerminateDocumentEventHandler(m_applicationEvents_OnTerminateDocument);
+                m_applicationEvents.OnCloseDocument -= new ApplicationEventsSink_OnCloseDocumentEventHandler(m_applicationEvents_OnCloseDocument);
+                m_applicationEvents.OnSaveDocument -= new ApplicationEventsSink_OnSaveDocumentEventHandler(m_applicationEvents_OnSaveDocument);
+                m_applicationEvents = null;
 
                 UserInterfaceEventsSink_OnResetCommandBarsEventDelegate = null;
                 m_userInterfaceEvents = null;
@@ -464,8 +474,9 @@ namespace INMotion2009Addin
 
                 CheckAndAddINMotionEnvironmentInParallelEnvironments();
             }
-            catch
+            catch (Exception e)
             {
+                MessageBox.Show(e.ToString());
             }
         }
 

@@ -109,6 +109,8 @@ namespace INMotion2009Addin.Tests
                 Assert.Null(InventorButton.MotionSessionClassList);
                 // Deactivate ends with Marshal.ReleaseComObject(application), which the managed stand-in is not.
                 Assert.Contains("Com object", Assert.Single(f.Dialogs.Take()));
+                // The unloaded add-in no longer handles the host's events.
+                f.Assembly.Doc.Close();
             }
         }
     }
