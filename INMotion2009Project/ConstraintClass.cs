@@ -1197,8 +1197,8 @@ namespace INMotion2009Project
         //Add z-rotation constraint on the joint.
         private void AddAllowZRotationJoint(CSMRevoluteJoint aJoint)
         {
-            CSMMarker aZRotationMarker1 = GetJointMarkerCommon(m_jointIdentifier1, 1, m_occurrenceClass1, "RotaryDamperI");
-            CSMMarker aZRotationMarker2 = GetJointMarkerCommon(m_jointIdentifier2, 2, m_occurrenceClass2, "RotaryDamperJ");
+            CSMMarker aZRotationMarker1 = GetJointMarkerCommon(m_jointIdentifier1, 1, m_occurrenceClass1, "AllowZRotationI");
+            CSMMarker aZRotationMarker2 = GetJointMarkerCommon(m_jointIdentifier2, 2, m_occurrenceClass2, "AllowZRotationJ");
 
             CSMAllowZRotation aAllowZRotation = (CSMAllowZRotation)aJoint.AllowZRotation();
 
@@ -1211,8 +1211,8 @@ namespace INMotion2009Project
         //Add z-rotation constraint on the joint.
         private void AddAllowZRotationJoint(CSMCylindricalJoint aJoint)
         {
-            CSMMarker aZRotationMarker1 = GetJointMarkerCommon(m_jointIdentifier1, 1, m_occurrenceClass1, "RotaryDamperI");
-            CSMMarker aZRotationMarker2 = GetJointMarkerCommon(m_jointIdentifier2, 2, m_occurrenceClass2, "RotaryDamperJ");
+            CSMMarker aZRotationMarker1 = GetJointMarkerCommon(m_jointIdentifier1, 1, m_occurrenceClass1, "AllowZRotationI");
+            CSMMarker aZRotationMarker2 = GetJointMarkerCommon(m_jointIdentifier2, 2, m_occurrenceClass2, "AllowZRotationJ");
 
             CSMAllowZRotation aAllowZRotation = (CSMAllowZRotation)aJoint.AllowZRotation();
 

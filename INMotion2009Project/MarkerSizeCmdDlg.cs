@@ -36,7 +36,7 @@ namespace INMotion2009Project
                 return;
             }
             m_motionSessionClass.MarkerLength = double.Parse(m_lengthTextBox.Text);
-            m_motionSessionClass.MarkerThickness = (int)Math.Round(double.Parse(m_thicknessTextBox.Text));
+            m_motionSessionClass.MarkerThickness = Math.Max(1, (int)Math.Round(double.Parse(m_thicknessTextBox.Text)));
             m_motionSessionClass.HighlightMarkerOnHover = m_highlightCheckBox.Checked;
             m_motionSessionClass.HighlightMarkerOnHoverDuration = double.Parse(m_durationTextBox.Text);
             m_motionSessionClass.RefreshMarkerSize();

@@ -80,7 +80,10 @@ namespace INMotion2009Project
                     {
                         _graphics.DrawLines(_pen, _points);
                     }
-                    _graphics.DrawString(m_seriesNames[s], Font, _pen.Brush, _area.Left + 10 + 150 * s, _area.Bottom + 22);
+                    using (Brush _brush = _pen.Brush)
+                    {
+                        _graphics.DrawString(m_seriesNames[s], Font, _brush, _area.Left + 10 + 150 * s, _area.Bottom + 22);
+                    }
                 }
             }
         }

@@ -73,7 +73,7 @@ namespace INMotion2009Project
                 CmdDlgLayout.RefuseInput("Please enter positive numbers, with the end time after the start time.");
                 return;
             }
-            m_playbackTimer.Stop();
+            m_stopButton_Click(sender, e);
             SimulationSettingsClass _settings = m_motionSessionClass.SimulationSettings;
             _settings.TimeStart = double.Parse(m_startTextBox.Text);
             _settings.TimeEnd = double.Parse(m_endTextBox.Text);

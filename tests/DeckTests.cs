@@ -51,6 +51,10 @@ namespace INMotion2009Addin.Tests
                 Assert.Equal(11, s.SimulationFrameClassList.Count);
                 Assert.Equal(1.0, s.SimulationFrameClassList.Last().Time, 9);
                 Assert.False(s.ConstraintClassList[0].Constraint.Suppressed);
+                // Simulating again while playing stops the playback and leaves Play ready.
+                Click(deck, "PlayButton");
+                Click(deck, "SimulateButton");
+                Assert.True(Find<Button>(deck, "PlayButton").Enabled);
 
                 Find<TrackBar>(deck, "FrameTrackBar").Value = 10;
                 AssertPose(arm.Transformation, new[] { 0.0, 5, 1 }, new[] { 0.0, 1, 0 });

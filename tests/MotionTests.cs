@@ -127,7 +127,7 @@ namespace INMotion2009Addin.Tests
                 Assert.Contains("allowed on Insert:1(Revolute)", Assert.Single(f.Dialogs.Take()));
                 Assert.True(s.ConstraintClassList[0].AllowZRotation);
                 s.InitializeCADSMClass();
-                Assert.Single(((CSMRevoluteJoint)s.CADSMAssembly.Joints[0]).ZRotations);
+                Assert.Contains(":AllowZRotationI", Assert.Single(((CSMRevoluteJoint)s.CADSMAssembly.Joints[0]).ZRotations).MarkerI);
             }
         }
     }

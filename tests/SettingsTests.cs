@@ -63,11 +63,12 @@ namespace INMotion2009Addin.Tests
             {
                 MotionSessionClass s = f.Enter();
                 f.Choose(ArmMarker(f), "Show Marker");
-                f.Dialogs.Expect<MarkerSizeCmdDlg>(d => { Type(d, "LengthTextBox", "3"); Type(d, "ThicknessTextBox", "2"); Check(d, "HighlightCheckBox", false); Type(d, "DurationTextBox", "4"); Click(d, "OKButton"); });
+                f.Dialogs.Expect<MarkerSizeCmdDlg>(d => { Type(d, "LengthTextBox", "3"); Type(d, "ThicknessTextBox", "0.4"); Check(d, "HighlightCheckBox", false); Type(d, "DurationTextBox", "4"); Click(d, "OKButton"); });
                 f.Run("EditMarkerSizeButton");
 
                 Assert.All(ArmMarkerAxes(s), axis => Assert.Equal(3, axis[1].DistanceTo(axis[2]), 9));
                 Assert.Equal(4, s.HighlightMarkerOnHoverDuration);
+                Assert.Equal(1, s.MarkerThickness);
                 f.App.HostWindow.Hover(ArmMarker(f));
                 Assert.Equal(0, Highlights(f));
             }
